@@ -51,7 +51,7 @@ namespace EEdbCustom
 				Connect();
 
 				//社員メイン情報
-				if(GetDbInfo(2110))
+				if(GetDbInfo(2110, "*"))
 				{
 					// The main record is inserted first, and the extension and search rows are
 					// copied only if every earlier step succeeded. All of it is committed or
@@ -78,7 +78,7 @@ namespace EEdbCustom
 			}
 			catch(Exception ex)
 			{
-				OutputLog(ex.Message);
+				OutputLog(ex.Message, "");
 				Rollback();
 				Disconnect();
 				return(false);
@@ -132,7 +132,7 @@ namespace EEdbCustom
 			}
 			catch(Exception ex)
 			{
-				OutputLog(ex.Message);
+				OutputLog(ex.Message, "");
 				this.Rollback();
 				Disconnect();
 				return(false);
@@ -156,7 +156,7 @@ namespace EEdbCustom
 			DataSet Srcds;
 			bool ret=true;
 			//子レベルのテーブルのデータを読み込む（コピー元の社員コードで）
-			Srcds = ReadDataCode(-2,SrcEmp,formid);
+			Srcds = ReadDataCode(-2,SrcEmp,formid,"*");
 			// If no source rows are read, nothing is copied and true is returned, so the copy
 			// continues.
 			if(Srcds != null)
@@ -169,7 +169,7 @@ namespace EEdbCustom
 					Srcds.Tables[0].Rows[0]["Emp_Code"] = SelfCode;
 				}
 				//更新テーブルなどをセットする
-				if(GetDbInfo(formid))
+				if(GetDbInfo(formid, "*"))
 				{
 					//インサートを実行する
 					ret =  InsertDataBatch4MastEach(TableName,Srcds.Tables[0],UpEmp,0);
@@ -414,7 +414,7 @@ namespace EEdbCustom
 			}
 			catch(Exception e)
 			{
-				OutputLog(e.Message);
+				OutputLog(e.Message, "");
 				Disconnect();
 				return(-99);
 			}

@@ -43,6 +43,7 @@ namespace EEMess
             // Each call makes its own LogOut. The message goes on one line, then ErrPoint and the
             // detail point on the next.
             LogOut lo = new LogOut();
+            lo.LogFileName = _EnvCls.LogFileName;
             lo.DebugLogWrite(txt + "\n" + ErrPoint + " " + DetailPoint);
         }
 

@@ -1,11 +1,11 @@
 using System;
 using System.Data;
-using EEdb = EEdbCustom;
 using EELib;
 using EEMess;
 
 namespace EEMessCustom
 {
+	using EEdb = EEdbCustom;
 	/// <summary>
 	/// Each method opens its own EEdbCustom helper on the shared environment, makes one call and
 	/// disposes it before returning.
