@@ -114,6 +114,7 @@ namespace EEdb
 			{
 				this.connection.Close() ;
 				this.connection.Dispose() ;
+				this.connection = null;
 			}
 			openflg=false;
 		}
