@@ -204,12 +204,11 @@ namespace EEmpMng
 				return false;
 			}
 
-			// In copy mode the copy is made from SrcCode, and flg stays false even though the
-			// record becomes an update.
+			// In copy mode the copy is made from SrcCode, and the record becomes an update.
 			if(_copyFlg)
 			{
 				EmpMastDac emDac = new EmpMastDac(envCls);
-				emDac.CopyData(SrcCode,DataBuf,userName);
+				flg = emDac.CopyData(SrcCode,DataBuf,userName);
 				_copyFlg = false;
 				_UpdateFlg = true;
 			}

@@ -248,6 +248,23 @@ namespace EETests
 		}
 
 		[Fact]
+		public void EmployeeCopySavesAndReportsSuccess()
+		{
+			Ui(() =>
+			{
+				var f = Open<EmpSetFrm>(2110, "0001");
+				f.Copy_Click(f.myButtons[f.SearchIndexBtn("CopyBtn")], EventArgs.Empty);
+				CodeControl cc = f.myCode[f.SearchIndexCode("BossCodeCt")];
+				cc.SetCode("0003");
+				cc.SetName("複写 太郎");
+				Assert.True(f.SaveExecFunc());
+			});
+			Assert.Empty(Msgs);
+			Assert.Equal("複写 太郎", List("SELECT Emp_Name FROM M_Emp WHERE Emp_Code='0003' AND Status_Flg=1"));
+			Assert.Equal("0003", List("SELECT Emp_Code FROM M_Emp_Ext WHERE Emp_Code='0003'"));
+		}
+
+		[Fact]
 		public void ReportIsWrittenThroughImportDacAndExcelStandIn()
 		{
 			Ui(() =>
