@@ -101,6 +101,8 @@ namespace EEControl
 				{
 					// 書式の中の文字は ' で囲む（' 自体は ''）
 					this.CustomFormat = (_nullValue == "") ? " " : "'" + _nullValue.Replace("'", "''") + "'";
+					// 書式を変えただけでは描き直さないので描き直す
+					this.Invalidate();
 				}
 				else
 				{

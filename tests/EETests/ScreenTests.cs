@@ -248,6 +248,23 @@ namespace EETests
 		}
 
 		[Fact]
+		public void NewEmployeeRedrawsEmptiedDatePicker()
+		{
+			Ui(() =>
+			{
+				var f = Open<EmpSetFrm>(2110, "0001");
+				NullableDateTimePicker birth = f.myTimePicker[f.SearchIndexPicker("Birth")];
+				Assert.Equal(new DateTime(1980, 4, 1), birth.Value);
+				bool redrawn = false;
+				birth.Invalidated += (s, e) => redrawn = true;
+				f.New_Click(f.myButtons[f.SearchIndexBtn("NewBtn")], EventArgs.Empty);
+				Assert.Null(birth.Value);
+				Assert.True(redrawn);
+			});
+			Assert.Empty(Msgs);
+		}
+
+		[Fact]
 		public void EmployeeCopySavesAndReportsSuccess()
 		{
 			Ui(() =>
