@@ -59,13 +59,14 @@ namespace EELib
             {
                 using (System.IO.StreamReader sr = new System.IO.StreamReader(IniFile, enc)) 
                 {
-                    while (_DbFileName == "" || (_LogFileName == "" || _OutForm == ""))
+                    while (_DbFileName == "" || (_LogFileName == "" || _OutForm == "" || _Downloads == ""))
                     {
                         //1行取得 1行読み込んで、次の行に読み込み位置が移動される
                         p_strLine = sr.ReadLine();
                         if ( p_strLine == null)
                         {
-                            p_OK = false;
+                            //Downloadsは省略可
+                            p_OK = _DbFileName != "" && _LogFileName != "" && _OutForm != "";
                             break;
                         }
                         //指定文字列が含まれているかどうか
@@ -118,18 +119,20 @@ namespace EELib
             try
             {
                 System.Text.Encoding enc = System.Text.Encoding.GetEncoding("Shift_JIS");
-                //StreamWriterオブジェクトを作る
-                System.IO.StreamWriter sw = new System.IO.StreamWriter(IniFile, false, enc);
-                //テキストを投げる
-                sw.WriteLine(logstr + LogFileName);
-                sw.WriteLine(dbstr + DbFileName);
-                sw.WriteLine(osstr + Outform);
-                sw.WriteLine(dlstr + Downloads);
-                //バッファをflushする
-                sw.Flush();
-                //StreamWriterを閉じる
-                sw.Close();
-                sw.Dispose();
+                //StreamWriterオブジェクトを作る（失敗しても閉じる）
+                using (System.IO.StreamWriter sw = new System.IO.StreamWriter(IniFile, false, enc))
+                {
+                    //テキストを投げる
+                    sw.WriteLine(logstr + LogFileName);
+                    sw.WriteLine(dbstr + DbFileName);
+                    sw.WriteLine(osstr + Outform);
+                    sw.WriteLine(dlstr + Downloads);
+                    //バッファをflushする
+                    sw.Flush();
+                    //StreamWriterを閉じる
+                    sw.Close();
+                    sw.Dispose();
+                }
                 return true;
             }
             catch (Exception)

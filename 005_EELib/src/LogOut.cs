@@ -22,7 +22,7 @@ namespace EELib
                 using (System.IO.StreamWriter sw = System.IO.File.AppendText(prvlogFileName))
                 {
                     sw.Write(System.DateTime.Now + ":" + string.Format("{0,3:000}", System.DateTime.Now.Millisecond));
-                    sw.Write(" " + string.Format("{0,4:0000}", ts.Seconds * 1000 + ts.Milliseconds) + " ");
+                    sw.Write(" " + string.Format("{0,4:0000}", (long)ts.TotalMilliseconds) + " ");
                     sw.WriteLine(comText);
                     sw.Close();
                 }
@@ -34,7 +34,7 @@ namespace EELib
                 try
                 {
                     sr.Write(System.DateTime.Now + ":" + string.Format("{0,3:000}", System.DateTime.Now.Millisecond));
-                    sr.Write(" " + string.Format("{0,4:0000}", ts.Seconds * 1000 + ts.Milliseconds) + " ");
+                    sr.Write(" " + string.Format("{0,4:0000}", (long)ts.TotalMilliseconds) + " ");
                     sr.WriteLine(comText);
                     sr.Close();
                 }

@@ -41,7 +41,7 @@ namespace EEMess
         private String _Image;
         /// <summary>
         /// There is one slot per control type (11 types). Each slot maps a per-type number to an
-        /// index in _Detail. A slot stays null until a layout has a control of that type.
+        /// index in _Detail. A slot is null while the loaded layout has no control of that type.
         /// </summary>
         private int[][] _ControlNum = new int[11][];
         private String _ReadSQL;
@@ -505,8 +505,8 @@ namespace EEMess
             // Tables are named by prefix. The top level uses "_Head" and "_Detail", and a child
             // uses ParentId + "_Head" and the matching detail table.
             DataTable dtb = _SaveTable.Tables[ParentId + "_Head"];
-            // Only Tables[0] is tested for rows here, not the head table just selected.
-            if (_SaveTable.Tables[0].Rows.Count == 0)
+            // The head table just selected must have a row.
+            if (dtb.Rows.Count == 0)
             {
                 return false;
             }
@@ -664,13 +664,16 @@ namespace EEMess
                 }
             }
             i = 0;
-            // Types with no entries keep their old array, so a stale mapping from an earlier
-            // layout can remain.
+            // Types with no entries are cleared, so no mapping from an earlier layout remains.
             for (; i < _ControlNum.Length; i++)
             {
                 if (ObjCount[i] > 0)
                 {
                     _ControlNum[i] = new int[ObjCount[i]];
+                }
+                else
+                {
+                    _ControlNum[i] = null;
                 }
             }
             i = 0;
@@ -754,6 +757,10 @@ namespace EEMess
                 if (ObjCount[i] > 0)
                 {
                     _ControlNum[i] = new int[ObjCount[i]];
+                }
+                else
+                {
+                    _ControlNum[i] = null;
                 }
             }
             i = 0;

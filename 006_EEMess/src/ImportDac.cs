@@ -180,9 +180,9 @@ namespace EEMess
                         {
                             break;
                         }
-                        // CRLF inside a value is removed so one record never spans extra lines. A
-                        // lone CR or LF is kept.
-                        String field = dr[i + j].ToString().Replace("\r\n", "");
+                        // CRLF, CR and LF inside a value are removed so one record never spans
+                        // extra lines.
+                        String field = dr[i + j].ToString().Replace("\r\n", "").Replace("\r", "").Replace("\n", "");
                         // Tabs separate fields within a group. The group's first field has no
                         // leading tab.
                         if (j > 0)

@@ -21,6 +21,13 @@ namespace EETests
 			Assert.Equal("/ログ/ee.log", back.LogFileName);
 			Assert.Equal("/データ/ee.db", back.DbFileName);
 			Assert.Equal("帳票", back.Outform);
+
+			// Downloads is the last line written: it is read too.
+			back.Downloads = "ダウンロード";
+			Assert.True(back.SetEnvironment());
+			var again = new Enviroment { IniPath = Dir };
+			Assert.True(again.GetEnvironment());
+			Assert.Equal("ダウンロード", again.Downloads);
 		}
 
 		[Fact]

@@ -55,6 +55,28 @@ namespace EETests
 		}
 	}
 
+	public class FormDefClsTests : DbTest
+	{
+		[Fact]
+		public void GetFormDataReadsOnlyTheLayoutLoaded()
+		{
+			var f = new EEMess.FormDefCls(Env) { Id = 2110 };
+			Assert.True(f.GetFormData(0, "admin", ""));
+			Assert.Equal(1, f.CodeCtlNum);
+			// 1000 has no code control: 2110's map of code controls is not kept.
+			f.Id = 1000;
+			Assert.True(f.GetFormData(0, "admin", ""));
+			Assert.Equal(0, f.CodeCtlNum);
+			Assert.Equal(3, f.TextNum);
+
+			// A child whose head table has no rows is refused, though the top head table has one.
+			DataTable head = f.DetailTbl.Tables["_Head"].Clone();
+			head.TableName = "Sub_Head";
+			f.DetailTbl.Tables.Add(head);
+			Assert.False(f.GetFormData(0, "admin", "Sub"));
+		}
+	}
+
 	public class EEMessLogTests : TempDir
 	{
 		[Fact]
