@@ -49,6 +49,7 @@ namespace EEdbCustom
 
 			try{
 				Connect();
+				BeginTransaction();
 
 				//社員メイン情報
 				if(GetDbInfo(2110, "*"))
@@ -59,7 +60,8 @@ namespace EEdbCustom
 					ret = InsertDataBatch4MastEach("M_Emp",ds.Tables[0],UpdateEmp,0);
 
 					//社員補足情報
-					if(ret && CopyEmpTable(SrcEmp,empcode,2120,"M_Emp_Ext",UpdateEmp)){
+					ret = ret && CopyEmpTable(SrcEmp,empcode,2120,"M_Emp_Ext",UpdateEmp);
+					if(ret){
 						//社員検索用コード
 						ret = CopyEmpTable(SrcEmp,empcode,2140,"M_Emp2",UpdateEmp);
 					}
@@ -159,7 +161,7 @@ namespace EEdbCustom
 			Srcds = ReadDataCode(-2,SrcEmp,formid,"*");
 			// If no source rows are read, nothing is copied and true is returned, so the copy
 			// continues.
-			if(Srcds != null)
+			if(Srcds != null && Srcds.Tables[0].Rows.Count > 0)
 			{
 				//社員コードをコピー先のものに変換する
 				if(Srcds.Tables[0].Columns.Contains("Emp_Code"))
@@ -268,10 +270,10 @@ namespace EEdbCustom
 			string filter = CreateSearchStr(keyDs);
 
 			DataTable Taisyoku = GetFormDataStruct(formid,AuthType);
-			// The day difference times 0.00273785 (about 1/365.25) gives age in years, rounded,
-			// e.g. 10,000 days gives 27.38, shown as 27.
+			// Age in whole years: the difference of the years, less one while this year's
+			// birthday is still to come.
 			SrchStr = "SELECT M_EMP.Emp_Code Emp_Code, M_EMP.Emp_Name Emp_Name, M_EMP.Furigana Furigana, M_EMP_EXT.Org_Name Org_Name, " + 
-				"round((julianday('now') - julianday(M_EMP.Birth)) * 0.00273785) Age "+ 
+				"(strftime('%Y','now','localtime') - strftime('%Y',M_EMP.Birth)) - (strftime('%m-%d','now','localtime') < strftime('%m-%d',M_EMP.Birth)) Age "+ 
 				" FROM M_EMP LEFT OUTER JOIN M_EMP_EXT ON M_Emp.Emp_Code = M_EMP_EXT.Emp_Code AND M_EMP_EXT.Status_Flg=1" +
 
 				" WHERE " + CreateCond(keyDs.Tables[0],Taisyoku,AddWhere()) + " AND " + filter + Order + " ORDER BY M_EMP.Emp_Code";
@@ -436,10 +438,14 @@ namespace EEdbCustom
 			string[] st =GetTableInfo(formid);
 			// Fewer than three table entries means the query cannot be built, so null is returned.
 			if(st == null || st.Length<3){
+				if(Flg == true)
+					Disconnect();
 				return(null);}
 			StringBuilder sb = new StringBuilder();
 			DataTable dt = GetFormDataStruct(formid,AuthType);
 			if(dt == null){
+				if(Flg == true)
+					Disconnect();
 				return(null);}
 			sb.Append(CreateSelect(dt,st[2]));
 			dt.Dispose();
@@ -465,6 +471,7 @@ namespace EEdbCustom
 			Connect();
 			string[] st =GetTableInfo(formid);
 			if(st == null || st.Length<3){
+				Disconnect();
 				return(null);}
 
 			SetParamSQL("SELECT * FROM " + st[2] +
@@ -497,6 +504,7 @@ namespace EEdbCustom
 				ret = dt.Rows[0][0].ToString();
 			}
 
+			Disconnect();
 			return(ret);
 		}
 		#endregion
@@ -547,6 +555,7 @@ namespace EEdbCustom
 				stat = dt.Rows[0][0].ToString();
 			}
 
+			Disconnect();
 			return(stat);
 		}
 		#endregion

@@ -133,6 +133,25 @@ namespace EETests
 		}
 
 		[Fact]
+		public void CopyOfEmployeeWithoutOrganisationOrAddressCopiesTheEmployee()
+		{
+			AddEmp("0002", "佐藤 一郎");
+			Assert.True(new EmpMastDac(Env).CopyData("0002", EmpData(Form(2110, "admin"), "0003", "佐藤 二郎"), "0001"));
+			Assert.Equal("佐藤 二郎", List("SELECT Emp_Name FROM M_Emp WHERE Emp_Code='0003'"));
+			Assert.Equal("", List("SELECT Emp_Code FROM M_Emp_Ext WHERE Emp_Code='0003' UNION ALL SELECT Emp_Code FROM M_Emp2 WHERE Emp_Code='0003'"));
+		}
+
+		[Fact]
+		public void EmployeeNameAndKindLookupsCloseTheirConnection()
+		{
+			var dac = new EEdbCustom.EmpMastDac(Env);
+			Assert.Equal("山田 太郎", dac.GetEmpName("0001"));
+			Assert.False(dac.IsOpen);
+			Assert.Equal("1", dac.GetEmpStat("0001"));
+			Assert.False(dac.IsOpen);
+		}
+
+		[Fact]
 		public void GetEmpListGivesBossesOfTheOrganisationAndGetEmpStatTheKind()
 		{
 			AddEmp("0002", "佐藤", org: "10");
@@ -206,7 +225,7 @@ namespace EETests
 			Assert.Equal("山田 太郎:ヤマダ タロウ:総務部", Col(list, "Emp_Name") + ":" + Col(list, "Furigana") + ":" + Col(list, "Org_Name"));
 			DateTime birth = new DateTime(1980, 4, 1);
 			int years = DateTime.Today.Year - birth.Year - (DateTime.Today < birth.AddYears(DateTime.Today.Year - birth.Year) ? 1 : 0);
-			Assert.InRange(Convert.ToInt32(list.Rows[0]["Age"]), years, years + 1);
+			Assert.Equal(years, Convert.ToInt32(list.Rows[0]["Age"]));
 
 			DataTable addr = dac.SearchEmpAddrData(Keys(""), 1000, "admin").Tables[0];
 			Assert.Equal("0001,0002", Col(addr, "Emp_Code"));
@@ -218,6 +237,11 @@ namespace EETests
 			Assert.Equal("総務部,営業部", Col(org, "Org_Name"));
 			Assert.Equal("部長,一般", Col(org, "Position"));
 			Assert.Equal("0001,0002", Col(org, "Emp_Code"));
+
+			// eight months past the 30th birthday the age is 30, not rounded up
+			AddEmp("0003", "佐藤 花子");
+			Exec("UPDATE M_Emp SET Birth=date('now','localtime','-30 years','-8 months') WHERE Emp_Code='0003'");
+			Assert.Equal("30", Col(dac.SearchEmpListData(Keys("佐藤"), 1000, "admin").Tables[0], "Age"));
 		}
 
 		[Fact]
