@@ -204,13 +204,18 @@ namespace EEmpMng
 				return false;
 			}
 
-			// In copy mode the copy is made from SrcCode, and the record becomes an update.
+			// In copy mode the copy is made from SrcCode, and once it is saved the record becomes
+			// an update.
 			if(_copyFlg)
 			{
 				EmpMastDac emDac = new EmpMastDac(envCls);
 				flg = emDac.CopyData(SrcCode,DataBuf,userName);
-				_copyFlg = false;
-				_UpdateFlg = true;
+				emDac.Dispose();
+				if(flg)
+				{
+					_copyFlg = false;
+					_UpdateFlg = true;
+				}
 			}
 			else if(_UpdateFlg)								// 更新の場合
 			{
@@ -219,11 +224,12 @@ namespace EEmpMng
 			else									// 新規追加の場合
 			{
 				flg = defCls.InsertMasterData(DataBuf,userName,userAuth);
-				// After an insert the new code becomes current and later saves update it. This
-				// happens even when the insert fails.
-				_CurrentCode = newCode;
-				_UpdateFlg = true;
-
+				// After a successful insert the new code becomes current and later saves update it.
+				if(flg)
+				{
+					_CurrentCode = newCode;
+					_UpdateFlg = true;
+				}
 			}
 
 			return flg;
