@@ -364,11 +364,17 @@ namespace EEdb
 			Connect();
 
 			System.Data.DataTable	ds = new System.Data.DataTable();
-			using (System.Data.SQLite.SQLiteDataAdapter	da1 = new System.Data.SQLite.SQLiteDataAdapter("PRAGMA table_info(" + Table + ")", connection))
+			try
 			{
-				da1.Fill(ds);
+				using (System.Data.SQLite.SQLiteDataAdapter	da1 = new System.Data.SQLite.SQLiteDataAdapter("PRAGMA table_info(" + Table + ")", connection))
+				{
+					da1.Fill(ds);
+				}
 			}
-			Disconnect();
+			finally
+			{
+				Disconnect();
+			}
 			return ds;
 		}
 

@@ -386,18 +386,19 @@ namespace EEdb
 
 				if (flag)
 				{
-					QuearyString = "SELECT fm.ID" +
+					SetParamSQL("SELECT fm.ID" +
 					  " ,COALESCE(fm3.DB_Save_Flg,0) DB_Save_Flg" +
 					  ", COALESCE(fm3.Select_SQL,'') SelectSQL" +
 					  ",COALESCE(fm3.DB_Column_Name,fm.ID) DB_Column_Name,COALESCE(fm3.DB_Table,'')  DB_Table " +
 					  " From M_Form_Auth fm " +
 					  "  Left Outer Join M_Form_Define_Sys fm3 ON" +
 					  "  fm3.Form_Id=fm.FOrm_Id AND fm3.ID=fm.ID" +
-					  " WHERE fm.Form_Id=" + FormID.ToString() + " AND fm3.DB_Save_Flg<>0";
+					  " WHERE fm.Form_Id=" + FormID.ToString() + " AND fm3.DB_Save_Flg<>0 AND fm.Authority_Name=?");
+					SetParamEach(AuthType);
 				}
 				else
 				{
-					QuearyString = "SELECT fm.ID" +
+					SetParamSQL("SELECT fm.ID" +
 					   " ,COALESCE(fm3.DB_Save_Flg,0) DB_Save_Flg" +
 					  ", COALESCE(fm3.Select_SQL,'') SelectSQL" +
 					   ",COALESCE(fm3.DB_Column_Name,fm.ID) DB_Column_Name,COALESCE(fm3.DB_Table,'')  DB_Table" +
@@ -405,10 +406,10 @@ namespace EEdb
 					   "  Left Outer Join M_Form_Define_Sys fm3 ON" +
 					   "  fm3.Form_Id=fm.FOrm_Id AND fm3.ID=fm.ID" +
 					   " WHERE fm.Form_Id=" + FormID.ToString() +
-					   "  AND fm.Validate=1 AND fm3.DB_Save_Flg<>0";
+					   "  AND fm.Validate=1 AND fm3.DB_Save_Flg<>0");
 				}
 
-				frmRs = Execute2();
+				frmRs = ExecuteParam2();
 				if (!conn)
 				{
 					Disconnect();
@@ -451,10 +452,9 @@ namespace EEdb
 				// 明細情報
 				rs = Execute2();
 
-				// Returning here skips Disconnect, so the connection stays open when no rows are
-				// found.
 				if (rs.Tables[0].Rows.Count == 0)
 				{
+					Disconnect();
 					return null;
 				}
 
@@ -502,6 +502,7 @@ namespace EEdb
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				Disconnect();
 				return null;
 			}
 			string dbTable = tinfo[2];
@@ -622,6 +623,7 @@ namespace EEdb
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				Disconnect();
 				return null;
 			}
 			StringBuilder sb = new StringBuilder();
@@ -657,10 +659,15 @@ namespace EEdb
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				if (tmpConn)
+				{
+					Disconnect();
+				}
 				return null;
 			}
 			StringBuilder sb = new StringBuilder();
 
+			// A failed lookup returns null after GetFormDataStruct has disconnected.
 			DataTable dt = GetFormDataStruct(formid, AuthType);
 
 			if (dt == null)
@@ -717,6 +724,7 @@ namespace EEdb
 			string[] tinfo = GetTableInfo(formid);
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				Disconnect();
 				return null;
 			}
 
@@ -730,13 +738,13 @@ namespace EEdb
 			Connect();
 			string[] tinfo = GetTableInfo(formid);
 
-			// A missing Read_SQL returns here with the connection still open.
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				Disconnect();
 				return null;
 			}
-			// ＤＢコネクション
-			Connect();
+			// ＤＢコネクション（下のReadDataAllが接続し直す）
+			Disconnect();
 
 			return ReadDataAll(stat, formid, AuthType, tinfo[0], tinfo[2]);
 		}
@@ -758,13 +766,11 @@ namespace EEdb
 			char[] sep = { ';' };
 
 			DataSet rs = Execute2();
-			if (rs == null)
+			if (rs == null || rs.Tables[0].Rows.Count == 0)
 			{
 				return null;
 			}
 
-			// A form ID with no M_Form_Head row throws here, because Rows[0] is read without a
-			// count check.
 			string[] tinfo = rs.Tables[0].Rows[0][0].ToString().Split(sep);
 
 			return tinfo;
@@ -796,14 +802,14 @@ namespace EEdb
 			}
 			resDef.Dispose();
 			DataSet ds = ExecuteParam2();
-			// With status -2 and no rows, the same SQL is run again with parameter 1, but it holds
-			// no "?".
+			// With status -2 and no rows, the status SQL is run with parameter 1.
 			if (ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
 			{
 				// データ無しの場合、仮登録を取得する。
 				if (readStat == -2)
 				{
-					ClearParam();
+					SetParamSQL("SELECT * FROM " + TableName + " WHERE  " + TableName +
+						  ".Status_Flg=?  Group by " + grpcode + " Order by Status_flg");
 					SetParamEach(1);
 					// SQL実行
 					ds = ExecuteParam2();
@@ -1017,10 +1023,9 @@ namespace EEdb
 			char[] sep = { ';' };
 
 			DataSet  tam = Execute2();
-			// tam is read only after this check, so a failed Read_SQL query still reaches the
-			// Split below.
-			if (frmInf == null)
+			if (frmInf == null || tam.Tables[0].Rows.Count == 0)
 			{
+				Disconnect();
 				return null;
 			}
 
@@ -1028,6 +1033,7 @@ namespace EEdb
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				Disconnect();
 				return null;
 			}
 
@@ -1066,8 +1072,9 @@ namespace EEdb
 
 			char[] sep = { ';' };
 			DataSet  tam = Execute2();
-			if (frmInf == null)
+			if (frmInf == null || tam.Tables[0].Rows.Count == 0)
 			{
+				Disconnect();
 				return null;
 			}
 
@@ -1075,6 +1082,7 @@ namespace EEdb
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				Disconnect();
 				return null;
 			}
 
@@ -1199,12 +1207,16 @@ namespace EEdb
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				Disconnect();
 				return false;
 			}
 			// The field definitions in _Detail must be loaded before any insert or update SQL is
 			// built.
 			if (!GetDbInfo(formid, AuthType))
+			{
+				Disconnect();
 				return false;
+			}
 
 			// ----Transaction生成----
 			BeginTransaction();
@@ -1246,6 +1258,7 @@ namespace EEdb
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				Disconnect();
 				return false;
 			}
 
@@ -1294,15 +1307,18 @@ namespace EEdb
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
+				Disconnect();
 				return false;
 			}
 			// ----Transaction生成----
 			BeginTransaction();
 
-			// A false result here returns without Rollback or Disconnect, leaving the transaction
-			// open.
 			if (!GetDbInfo(formid, AuthType))
+			{
+				Rollback();
+				Disconnect();
 				return false;
+			}
 
 			// 登録実行
 			bool ret = InsertDataBatch4MastEach(tinfo[2], ds.Tables[0], UpEmp, 0);
@@ -1419,8 +1435,7 @@ namespace EEdb
 			{
 				for (int i = 0; i < dt.Rows.Count; i++)
 				{
-					// req is never reset to 1, so once one row has a Validate_Date every later row
-					// in this batch is also physically deleted.
+					req = 1;
 					if (dt.Columns.Contains("Validate_Date") && dt.Rows[i]["Validate_Date"].ToString() != "")
 					{
 						req = 0;
@@ -1446,9 +1461,11 @@ namespace EEdb
 				// delete key of a later row in the same batch.
 				for (int i = 0; i < dt.Rows.Count; i++)
 				{
-					// Only the result of the last insert is kept; an earlier failure is
-					// overwritten.
 					ret = InsertDataBatch4MastEach(TableName, dt, EmpCode, i);
+					if (!ret)
+					{
+						return false;
+					}
 				}
 
 			}
@@ -1471,6 +1488,10 @@ namespace EEdb
 				for (int i = 0; i < dt.Rows.Count; i++)
 				{
 					ret = UpdateDataEach(dt, wk[2], EmpCode, i, wk[0], keycol);
+					if (!ret)
+					{
+						return false;
+					}
 				}
 
 			}
@@ -1791,11 +1812,12 @@ namespace EEdb
 			for (int i = 0; i < _Detail.Length; i++)
 			{
 				// The parameter order here must match the column order CreateInsertStr and
-				// CreateUpdateDataStr produce: saved columns of this table in _Detail order, then
-				// the updater, then the ID for updates.
+				// CreateUpdateDataStr produce: saved columns of this table in _Detail order (for
+				// updates only the SET columns, SaveFlg 2 and 7), then the updater, then for updates
+				// the key columns of the WHERE.
 				if (req != 0 || ikeyCol != i)
 				{
-					if (ikeyCol != i && _Detail[i].SaveFlg > 0)
+					if (req == 0 ? (ikeyCol != i && _Detail[i].SaveFlg > 0) : (_Detail[i].SaveFlg == 2 || _Detail[i].SaveFlg == 7))
 					{
 						if (_Detail[i].DbTable.ToUpper() == TableName.ToUpper())
 						{
@@ -1829,17 +1851,14 @@ namespace EEdb
 			}
 			SetParamEach(updateEmp);
 
-			// The ID is bound last only when req is 1, so it lines up with a trailing "ID=?" in an
-			// UPDATE; inserts (req 0) never bind it.
-			if (ikeyCol >= 0 && req == 1)
+			// The key columns (SaveFlg 1) are bound only when req is 1, in _Detail order and only
+			// those set in the first row, as CreateUpdateDataStr puts them in the WHERE; inserts
+			// (req 0) never bind them.
+			for (int i = 0; req == 1 && i < _Detail.Length; i++)
 			{
-				if (dt.Columns.Contains("ID"))
+				if (_Detail[i].SaveFlg == 1 && _Detail[i].DbTable == TableName && dt.Rows[0][_Detail[i].Id] != DBNull.Value)
 				{
-					SetParamEach(dr[_Detail[ikeyCol].Id]);
-				}
-				else
-				{
-					SetParamEach(DBNull.Value);
+					SetParamEach(dr[_Detail[i].Id]);
 				}
 			}
 		}
@@ -1982,12 +2001,16 @@ namespace EEdb
 		{
 			Connect();
 			if (!GetDbInfo(FormNo, AuthType))
+			{
+				Disconnect();
 				return false;
+			}
 
 			string[] wk = GetTableInfo(FormNo);
 
 			if (wk == null || wk.Length < 3)
 			{
+				Disconnect();
 				return false;
 			}
 
@@ -2000,6 +2023,7 @@ namespace EEdb
 				if (!DeleteDataBatch(wk[2], ds.Tables["Delete"], wk[0], code))
 				{
 					Rollback();
+					Disconnect();
 					return false;
 				}
 			}
@@ -2009,6 +2033,7 @@ namespace EEdb
 				if (!UpdateDataBatch(wk[2], ds.Tables["Update"], UsrCode, wk, code))
 				{
 					Rollback();
+					Disconnect();
 					return false;
 				}
 			}
@@ -2018,6 +2043,7 @@ namespace EEdb
 				if (!InsertDataBatch(wk[2], ds.Tables["Insert"], UsrCode, wk, code))
 				{
 					Rollback();
+					Disconnect();
 					return false;
 				}
 			}
@@ -2032,12 +2058,16 @@ namespace EEdb
 		{
 			Connect();
 			if (!GetDbInfo(FormNo, AuthType))
+			{
+				Disconnect();
 				return false;
+			}
 
 			string[] wk = GetTableInfo(FormNo);
 
 			if (wk == null || wk.Length < 3)
 			{
+				Disconnect();
 				return false;
 			}
 
@@ -2050,6 +2080,7 @@ namespace EEdb
 				if (!InsertDataBatch4Mast(_Detail[0].DbTable, ds.Tables["Insert"], UsrCode))
 				{
 					Rollback();
+					Disconnect();
 					return false;
 				}
 			}
@@ -2059,6 +2090,7 @@ namespace EEdb
 				if (!UpdateDataBatch4Mast(_Detail[0].DbTable, ds.Tables["Update"], UsrCode, wk))
 				{
 					Rollback();
+					Disconnect();
 					return false;
 				}
 			}
@@ -2068,13 +2100,14 @@ namespace EEdb
 				if (!DeleteDataBatch4Mast(_Detail[0].DbTable, ds.Tables["Delete"], UsrCode))
 				{
 					Rollback();
+					Disconnect();
 					return false;
 				}
 			}
 
-			// This method commits but leaves the connection open.
 			Commit();
 
+			Disconnect();
 			return true;
 		}
 
@@ -2085,11 +2118,12 @@ namespace EEdb
 			try
 			{
 				ErrPoint = "GetDbInfo Start";
-				QuearyString = "SELECT  COUNT(fm.ID)" +
+				SetParamSQL("SELECT  COUNT(fm.ID)" +
 					   " From M_Form_Auth fm" +
-					   "  WHERE fm.ID=" + FormId.ToString();
+					   "  WHERE fm.Form_Id=" + FormId.ToString() + "  AND fm.Authority_Name=?");
+				SetParamEach(AuthType);
 
-				rs = Execute2();
+				rs = ExecuteParam2();
 
 				if (rs.Tables[0].Rows.Count > 0)
 				{

@@ -130,11 +130,11 @@ namespace EEdb
 		public string GetSysDataOne(int code)
 		{
 			ErrPoint = "廃止データ削除処理";
+			bool flgOpenStatus=false;
 			try
 			{
 				// Keeps an open connection so it can run inside a caller's transaction, closing
 				// only a connection it opened itself.
-				bool flgOpenStatus=false;
 				if (IsOpen)
 				{
 					flgOpenStatus = true;
@@ -165,9 +165,10 @@ namespace EEdb
 			catch(Exception err)
 			{
 				OutputLog(err.Message,"");
-				// This error path disconnects even when the caller owns the connection, which
-				// breaks that caller's transaction.
-				Disconnect();
+				if (!flgOpenStatus)
+				{
+					Disconnect();
+				}
 				return "";
 			}
 		}
@@ -195,9 +196,9 @@ namespace EEdb
 			string unitS = GetSysDataOne(52);
 
 			DateTime dt;
-			// The base is tomorrow at midnight, moved forward by setting 51 in units from setting
+			// The base is tomorrow at midnight, moved back by setting 51 in units from setting
 			// 52: 0 means days, 1 months, anything else years. For example, 3 with unit 1 on 10
-			// Jan gives 11 Apr.
+			// Apr gives 11 Jan; rows retired before that are removed.
 			dt=DateTime.Today.Date.AddDays(1);
 
 			int i;
@@ -208,15 +209,15 @@ namespace EEdb
 			}
 			else if (unitS == "0")
 			{
-				dt=dt.AddDays(i);
+				dt=dt.AddDays(-i);
 			} 
 			else if (unitS == "1")
 			{
-				dt=dt.AddMonths(i);
+				dt=dt.AddMonths(-i);
 			}
 			else
 			{
-				dt=dt.AddYears(i);
+				dt=dt.AddYears(-i);
 			}
 
 			try
@@ -226,7 +227,7 @@ namespace EEdb
 					// The table name comes from M_MasterTable and is joined into the SQL text
 					// directly.
 					SetParamSQL("DELETE FROM " + dr[0].ToString() +
-						" WHERE Status_Flg=2 AND Last_Validate_Date >= ?");
+						" WHERE Status_Flg=2 AND Last_Validate_Date < ?");
 					SetParamEach(dt);
 					ParamExecuteNonQuery();
 				}
@@ -460,8 +461,8 @@ namespace EEdb
 					}
 				}
 
-				// Returns true even when the purge was switched off or failed and was rolled back;
-				// false only on an exception.
+				// Returns true when the purge was switched off or done; false when it failed and
+				// was rolled back, or on an exception.
 				if (ret == true)
 				{
 					Commit();
@@ -471,7 +472,7 @@ namespace EEdb
 					Rollback();
 				}
 				Disconnect();
-				return true;
+				return ret || kind != "1";
 			}
 			catch(Exception err)
 			{

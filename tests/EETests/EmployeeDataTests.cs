@@ -182,6 +182,66 @@ namespace EETests
 		}
 
 		[Fact]
+		public void UpdateDataTableOfScreen2110BindsEachValueToItsColumnAndFailsAsAWhole()
+		{
+			var f = Form(2110, "admin");
+			DataSet ds = EmpData(f, "0001", "山田 一郎");
+			DataTable dt = ds.Tables[0];
+			dt.TableName = "Update";
+			Assert.True(f.UpdateDataTable(ds, "0002", "admin", "0001"));
+			string row = "SELECT Emp_Code||':'||Emp_Name||':'||Furigana||':'||Stat||':'||Update_Emp_Name FROM M_Emp";
+			Assert.Equal("0001:山田 一郎:スズキ イチロウ:0:0002", List(row));
+
+			// A row without 在籍区分 fails, so the row after it is not saved either.
+			dt.Rows.Add(dt.Rows[0].ItemArray)["Emp_Name"] = "山田 二郎";
+			dt.Rows[0]["Stat"] = DBNull.Value;
+			Assert.False(f.UpdateDataTable(ds, "0002", "admin", "0001"));
+			Assert.Equal("0001:山田 一郎:スズキ イチロウ:0:0002", List(row));
+		}
+
+		[Fact]
+		public void UpdateMasterDataBatchRetiresOrReplacesEachRowByItsOwnDate()
+		{
+			AddEmp("0002", "鈴木 一郎");
+			AddEmp("0003", "佐藤 花子");
+			var ds = new DataSet();
+			DataTable up = ds.Tables.Add("Update");
+			foreach (string c in new[] { "Emp_Code", "Emp_Name", "Validate_Date" })
+			{
+				up.Columns.Add(c);
+			}
+			up.Rows.Add("0002", "鈴木 二郎", DateTime.Today.AddDays(10).ToString("yyyy-MM-dd"));
+			up.Rows.Add("0003", "佐藤 春子", "");
+			var f = Form(1010, "admin");
+			Assert.True(f.UpdateMasterDataBatch(ds, "0001", "admin"));
+			string rows = "SELECT Emp_Code||':'||Emp_Name||':'||Status_Flg FROM M_Emp WHERE Emp_Code>'0001' ORDER BY ID";
+			Assert.Equal("0002:鈴木 一郎:1,0003:佐藤 花子:2,0002:鈴木 二郎:0,0003:佐藤 春子:1", List(rows));
+		}
+
+		[Fact]
+		public void FormAuthRowsGiveOnlyTheFieldsOfTheAuthority()
+		{
+			Exec("INSERT INTO M_Form_Auth (Form_Id,ID,Authority_Name,Validate) VALUES (2110,'Emp_Code','admin',1),(2110,'Emp_Name','admin',1),"
+				+ "(2110,'Furigana','admin',1),(2110,'Emp_Code','user',1),(2110,'Emp_Name','user',1),(2110,'Emp_Code','guest',0)");
+			var dt = new DataTable();
+			dt.Columns.Add("Emp_Code");
+			dt.Columns.Add("Emp_Name");
+			dt.Rows.Add("0002", "鈴木 一郎");
+			var ds = new DataSet();
+			ds.Tables.Add(dt);
+			var f = new EEMess.FormDefCls(Env) { Id = 2110 };
+			Assert.True(f.InsertMasterData(ds, "0001", "user"));
+			Assert.Equal("鈴木 一郎:0:1", List("SELECT Emp_Name||':'||Stat||':'||Status_Flg FROM M_Emp WHERE Emp_Code='0002'"));
+			DataTable cur = f.ReadData(2110, "0002", 1, "user").Tables[0];
+			Assert.Equal("_ID,_Status_Flg,_Code,Emp_Code,Emp_Name", string.Join(",", cur.Columns.Cast<DataColumn>().Select(c => c.ColumnName)));
+
+			// No field of the form is valid for guest: nothing is saved and the connection is closed.
+			var dac = new EEdb.FormDefCls(Env);
+			Assert.False(dac.InsertMaster(2110, ds, "0001", "guest"));
+			Assert.False(dac.IsOpen);
+		}
+
+		[Fact]
 		public void SearchEmpSheetDataGivesSheetWithEraDatedCareerNote()
 		{
 			Exec("INSERT INTO T_Career (Emp_Code,EnterDate,Stat_Kbn,Corp_Name,Job) VALUES ('0001','2010-10-01 00:00:00',20,'','営業部')");

@@ -74,6 +74,18 @@ namespace EETests
 		}
 
 		[Fact]
+		public void MasterUpadatePurgesRowsRetiredBeforeTheIntervalWhenSwitchedOn()
+		{
+			Exec("INSERT INTO M_Emp (Emp_Code,Emp_Name,Stat,Status_Flg,Last_Validate_Date) VALUES ('0001','山田 旧',0,2,'2000-01-01 00:00:00');"
+				+ "INSERT INTO M_Emp (Emp_Code,Emp_Name,Stat,Status_Flg,Last_Validate_Date) VALUES ('0001','山田 前',0,2,'" + Day(DateTime.Today.AddDays(-1)) + "')");
+			var sys = new MSysDac(Env);
+			// Seeded interval: 1 year (settings 51 and 52).
+			Assert.True(sys.SetSysDataOne("50", "1", "0001"));
+			Assert.True(sys.MasterUpadate());
+			Assert.Equal("山田 太郎,山田 前", List("SELECT Emp_Name FROM M_Emp ORDER BY ID"));
+		}
+
+		[Fact]
 		public void YearUpadatePurgesLongRetiredEmployeesOnlyWhenSwitchedOn()
 		{
 			string[] tables = { "M_Emp_Ext", "M_Emp2", "M_Login", "T_Career" };
