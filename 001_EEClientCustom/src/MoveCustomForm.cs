@@ -19,21 +19,21 @@ namespace EEClientCustom
             {
                 EmpSetFrm empForm = new EmpSetFrm();
                 // The form's return value replaces NextFrm as the next screen to open.
-                NextFrm = empForm.StartForm(userName, Auth, "", env, NextFrm,ref nextid, ref copyFlg, ref ecode);
+                NextFrm = empForm.StartForm(ucode, Auth, userName, env, NextFrm,ref nextid, ref copyFlg, ref ecode);
                 empForm.Dispose();
                 ret = true;
             }
             else if (NextFrm == 1000)
             {
                 EEmpMng.EEmpMngFrm empMngForm = new EEmpMngFrm();
-                NextFrm = empMngForm.StartForm(userName, Auth, "", env, NextFrm, ref nextid, ref copyFlg, ref ecode);
+                NextFrm = empMngForm.StartForm(ucode, Auth, userName, env, NextFrm, ref nextid, ref copyFlg, ref ecode);
                 empMngForm.Dispose();
                 ret = true;
             }
             else if (NextFrm == 2200)
             {
                 EEmpHistSetFrm hForm = new EEmpHistSetFrm();
-                NextFrm = hForm.StartForm(userName, Auth, "", env, NextFrm, ref nextid, ref copyFlg, ref ecode);
+                NextFrm = hForm.StartForm(ucode, Auth, userName, env, NextFrm, ref nextid, ref copyFlg, ref ecode);
                 hForm.Dispose();
                 ret = true;
                 // Only the history and extended-settings screens clear nextid after they close;
@@ -43,7 +43,7 @@ namespace EEClientCustom
             else if (NextFrm == 2120)
             {
                 EEmpExtSetFrm extForm = new EEmpExtSetFrm();
-                NextFrm = extForm.StartForm(userName, Auth, "", env, NextFrm, ref nextid, ref copyFlg, ref ecode);
+                NextFrm = extForm.StartForm(ucode, Auth, userName, env, NextFrm, ref nextid, ref copyFlg, ref ecode);
                 extForm.Dispose();
                 ret = true;
                 nextid = 0;

@@ -66,7 +66,8 @@ namespace EEControl
 
         public int StartForm(string code, string Auth,string userName, EELib.Enviroment env, int frmno, ref int nextid,ref bool copyFlg)
         {
-            this.userName=code;
+            this.userCode=code;
+            this.userName=userName;
             this.userAuth = Auth;
             this.dispAuth = Auth;
             this.envCls = env;
@@ -333,8 +334,8 @@ namespace EEControl
                 lbl.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
                 labelCtr.Size = new System.Drawing.Size((int)(this.cMarginX * detail.LabelPosW), this.cMarginY);
                 // Label rows use the label's own height minus its top margin as the row pitch. The
-                // height is already 26 here, so with the default 3-pixel top margin LabelPosY 2
-                // lands at y = 46.
+                // height is already 26 here and a label's default top margin is 0, so LabelPosY 2
+                // lands at y = 52, on the same row as a control at DataPosY 2.
                 labelCtr.Location = new System.Drawing.Point((int)(this.cMarginX * detail.LabelPosX), (int)((labelCtr.Height - labelCtr.Margin.Top) * detail.LabelPosY));
             }
             // A multi-row text box (type 0) is scaled from its own current height rather than the
@@ -599,9 +600,9 @@ namespace EEControl
                 myText[i].Name = detail.Id;
 
                 // For text and non-numeric restrictions, InputCond1 is the maximum number of
-                // characters. For numeric restrictions, the limit is the length of the longer
-                // bound written out. With bounds 0 and 99999, that is 5 characters.
-                if (detail.InputRestrict == 0 || detail.InputRestrict == 3 || detail.InputRestrict == 4 || detail.InputRestrict == 5)
+                // characters. For numeric restrictions (1, 2 and 4), the limit is the length of the
+                // longer bound written out. With bounds 0 and 99999, that is 5 characters.
+                if (detail.InputRestrict == 0 || detail.InputRestrict == 3 || detail.InputRestrict == 5)
                 {
                     myText[i].MaxLength = detail.InputCond1;
                 }
@@ -1181,9 +1182,10 @@ namespace EEControl
                     style = this.mySpread[spidx].NamedStyles.Find(detail.Id);
                     for (k = startRow; k < endRow; k++)
                     {
-                        // k counts records, not sheet rows. The cell row is DataPosY - 1 + k *
-                        // rowH. With rowH 2, DataPosY 2 and k 3, l = 1 + 6 = 7.
-                        l = (int)detail.DataPosY - 1 + k * rowH;
+                        // k counts records from startRow, whose block begins at sheet row
+                        // startRow. The cell row is startRow + DataPosY - 1 + (k - startRow) *
+                        // rowH. With startRow 0, rowH 2, DataPosY 2 and k 3, l = 1 + 6 = 7.
+                        l = startRow + (int)detail.DataPosY - 1 + (k - startRow) * rowH;
                         styleModel.SetDirectInfo(l, idx2, style);
                         // A negative DataPosW means "span this many columns" instead of a width.
                         // For example, -3 merges three columns starting at DataPosX.
@@ -1545,7 +1547,7 @@ namespace EEControl
             FarPoint.Win.Spread.CellType.CheckBoxCellType checkBoxCell1 = new FarPoint.Win.Spread.CellType.CheckBoxCellType();
             if (detail.Image != "")
             {
-                checkBoxCell1.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(this.defCls.Image));
+                checkBoxCell1.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
             }
             else
             {
@@ -1591,7 +1593,7 @@ namespace EEControl
 
             if (detail.Image != "")
             {
-                r2.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(this.defCls.Image));
+                r2.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
             }
             else
             {
@@ -1617,7 +1619,7 @@ namespace EEControl
 
             if (detail.Image != "")
             {
-                NumberCell1.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(this.defCls.Image));
+                NumberCell1.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
             }
             else
             {
@@ -1644,7 +1646,7 @@ namespace EEControl
 
             if (detail.Image != "")
             {
-                r2.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(this.defCls.Image));
+                r2.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
             }
             else
             {
@@ -1736,26 +1738,32 @@ namespace EEControl
                 return;
             }
             EEMess.ImportDac aExcel = new EEMess.ImportDac(envCls);
-            // The template names come from the button text. For example, a button "一覧" uses 一覧.txt
-            // and 一覧.xls in the Outform folder.
-            string excelTEMP = btnname + ".txt";
-            excelTEMP = System.IO.Path.Combine(this.envCls.Outform, excelTEMP);
-            string excelTEMP2 = btnname + ".xls";
-            excelTEMP2 = System.IO.Path.Combine(this.envCls.Outform, excelTEMP2);
-            if (aExcel.ExcelData(excelTEMP, excelfile, dt, opt))
+            try
             {
-                ExcelAcc.ExcelApp.ExcelApp excel = new ExcelAcc.ExcelApp.ExcelApp();
-                excel.CreateExcel(excelTEMP2);
+                // The template names come from the button text. For example, a button "一覧" uses 一覧.txt
+                // and 一覧.xls in the Outform folder.
+                string excelTEMP = btnname + ".txt";
+                excelTEMP = System.IO.Path.Combine(this.envCls.Outform, excelTEMP);
+                string excelTEMP2 = btnname + ".xls";
+                excelTEMP2 = System.IO.Path.Combine(this.envCls.Outform, excelTEMP2);
+                if (aExcel.ExcelData(excelTEMP, excelfile, dt, opt))
+                {
+                    ExcelAcc.ExcelApp.ExcelApp excel = new ExcelAcc.ExcelApp.ExcelApp();
+                    excel.CreateExcel(excelTEMP2);
 
-                // The exported file is opened with the program associated with its file type.
-                System.Diagnostics.Process.Start(excelfile);
+                    // The exported file is opened with the program associated with its file type.
+                    System.Diagnostics.Process.Start(excelfile);
+                }
+                else
+                {
+                    MessageBox.Show("帳票ファイルの作成に失敗しました。");
+                }
             }
-            else
+            finally
             {
-                MessageBox.Show("帳票ファイルの作成に失敗しました。");
+                // The ImportDac is disposed on every path, also when the export throws.
+                aExcel.Dispose();
             }
-            // The ImportDac is disposed on both the success path and the failure path.
-            aExcel.Dispose();
         }
 
         /// <summary>
@@ -2035,10 +2043,9 @@ namespace EEControl
             {
                 if (val != null)
                 {
-                    // DateTime.Today is midnight and the comparison includes the time of day. A
-                    // value later today with a time after midnight passes, and only dates up to
-                    // today at 00:00 are rejected. val must be a DateTime, or CompareTo throws.
-                    int res = System.DateTime.Today.CompareTo(val);
+                    // Only the date is compared, so today is rejected whatever its time of day.
+                    // val must be a DateTime, or the cast throws.
+                    int res = System.DateTime.Today.CompareTo(((System.DateTime)val).Date);
                     if (res >= 0)
                     {
                         System.Windows.Forms.MessageBox.Show(detail.Comment + "は明日以降の日付を設定してください。");
@@ -2094,13 +2101,13 @@ namespace EEControl
                     }
                     if (rangeStr != "")
                     {
-                        // Mode 0 rejects values below InputCond2 and mode 1 rejects values at or
-                        // below it. The upper-bound modes mirror this with InputCond4.
+                        // Mode 0 (より大) rejects values at or below InputCond2 and mode 1 (以上)
+                        // rejects values below it. The upper-bound modes mirror this with InputCond4.
                         if (detail.InputCond1 == 0)
                         {
                             // The bounds are narrowed through float before the comparison, so they
                             // keep only about seven significant digits.
-                            if ((decimal)(float)detail.InputCond2 > valDec)
+                            if ((decimal)(float)detail.InputCond2 >= valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2108,7 +2115,7 @@ namespace EEControl
                         }
                         else if (detail.InputCond1 == 1)
                         {
-                            if ((decimal)(float)detail.InputCond2 >= valDec)
+                            if ((decimal)(float)detail.InputCond2 > valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2116,7 +2123,7 @@ namespace EEControl
                         }
                         if (detail.InputCond3 == 0)
                         {
-                            if ((decimal)(float)detail.InputCond4 < valDec)
+                            if ((decimal)(float)detail.InputCond4 <= valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2124,7 +2131,7 @@ namespace EEControl
                         }
                         else if (detail.InputCond3 == 1)
                         {
-                            if ((decimal)(float)detail.InputCond4 <= valDec)
+                            if ((decimal)(float)detail.InputCond4 < valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2144,7 +2151,7 @@ namespace EEControl
                     {
                         if (detail.InputCond1 == 0)
                         {
-                            if (detail.InputCond2 > valReal)
+                            if (detail.InputCond2 >= (float)valReal)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の実数で指定してください。");
                                 return false;
@@ -2152,7 +2159,7 @@ namespace EEControl
                         }
                         else if (detail.InputCond1 == 1)
                         {
-                            if (detail.InputCond2 >= valReal)
+                            if (detail.InputCond2 > (float)valReal)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の実数で指定してください。");
                                 return false;
@@ -2160,7 +2167,7 @@ namespace EEControl
                         }
                         if (detail.InputCond3 == 0)
                         {
-                            if (detail.InputCond4 < valReal)
+                            if (detail.InputCond4 <= (float)valReal)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の実数で指定してください。");
                                 return false;
@@ -2168,7 +2175,7 @@ namespace EEControl
                         }
                         else if (detail.InputCond3 == 1)
                         {
-                            if (detail.InputCond4 <= valReal)
+                            if (detail.InputCond4 < (float)valReal)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の実数で指定してください。");
                                 return false;
@@ -2309,7 +2316,8 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.SpreadNum; i++)
             {
-                // The loop stops at the first grid that has no matching table in the buffer.
+                // The loop stops once the buffer holds fewer than i + 1 tables. A grid whose own
+                // table is missing from the buffer is skipped below.
                 if (this.DataBuf.Tables.Count < (i + 1)) 
                 {
                     break;
@@ -2317,7 +2325,7 @@ namespace EEControl
 
                 if (this.defCls[5,i].SaveFlg != 0 && this.defCls[5,i].ParentControl.Length <= 0)
                 {
-                    if (this.DataBuf.Tables[i + 1] != null)
+                    if (this.DataBuf.Tables["Data" + (i + 1).ToString()] != null)
                     {
                         k = 0;
                         // k becomes the largest DataPosY among the grid's columns. That is the
@@ -2333,18 +2341,16 @@ namespace EEControl
                         {
                             detail2 = this.SpreadMem[i][j];
                             c = (int)detail2.DataPosX - 1;
-                            // Table i + 1 is taken by position in the DataSet, not by name. Grid i
-                            // therefore depends on the buffer's tables being added in grid order
-                            // after the main table.
-                            for (r = 0; r < this.DataBuf.Tables[i + 1].Rows.Count; r++)
+                            // Grid i is written back to the table DispData filled it from, "Data"
+                            // plus its 1-based number.
+                            for (r = 0; r < this.DataBuf.Tables["Data" + (i + 1).ToString()].Rows.Count; r++)
                             {
                                 l = (int)detail2.DataPosY - 1 + r * k;
-                                // Only columns whose SaveFlg is nonzero are written back. The
-                                // target column is j, the column's position in the grid
-                                // definition.
+                                // Only columns whose SaveFlg is nonzero are written back, each
+                                // cell's value to the column named by the grid column's Id.
                                 if (detail2.SaveFlg != 0)
                                 {
-                                    this.DataBuf.Tables[i + 1].Rows[r][j] = this.mySpread[i].Sheets[0].Cells[l, c];
+                                    this.DataBuf.Tables["Data" + (i + 1).ToString()].Rows[r][detail2.Id] = this.mySpread[i].Sheets[0].Cells[l, c].Value ?? DBNull.Value;
                                 }
                             } 
                         }
@@ -2452,7 +2458,7 @@ namespace EEControl
             }
 
             // EventOk is false while the address is written, so handlers raised by that change do
-            // not act on it. It is set back to true afterwards.
+            // not act on it. It is set back to true before the edit is recorded.
             this.EventOk = false;
             if (aCtrl.Modified)
             {
@@ -2461,6 +2467,7 @@ namespace EEControl
                     EEMess.CommonDac aDac = new EEMess.CommonDac(this.envCls);
                     this.myText[txtIdx].Text = aDac.GetAddr(aCtrl.Text);
                 }
+                this.EventOk = true;
                 this.SetEditFlg();
             }
             this.EventOk = true;

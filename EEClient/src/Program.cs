@@ -68,13 +68,13 @@ namespace EEClient
 				if (nextFrm == cMenuForm)
 				{
 					EEControl.Menu menu = new EEControl.Menu();
-					nextFrm = menu.StartForm(userName, Auth, "", env, nextFrm, ref nextid, ref copyFlg);
+					nextFrm = menu.StartForm(ucode, Auth, userName, env, nextFrm, ref nextid, ref copyFlg);
 					menu.Dispose();
 				}
 				else
 				{
 					EEBaseForm form = new EEBaseForm();
-					nextFrm = form.StartForm(userName, Auth, "", env, nextFrm, ref nextid, ref copyFlg, ref ecode);
+					nextFrm = form.StartForm(ucode, Auth, userName, env, nextFrm, ref nextid, ref copyFlg, ref ecode);
 					form.Dispose();
 					// 子画面のIDは社員画面に引き継がない
 					nextid = 0;

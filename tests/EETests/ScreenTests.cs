@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Data;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -312,6 +313,73 @@ namespace EETests
 			Assert.Equal("ヤマダ タロウ", rec["Furigana"]);
 			Assert.Equal("男", rec["Sex"]);
 			Assert.Equal("在職", rec["Stat"]);
+		}
+
+		// ---- BaseForm: start, number fields, grid buffer ----
+
+		[Fact]
+		public void StartFormKeepsUserCodeAndName()
+		{
+			Ui(() =>
+			{
+				var f = new BaseForm();
+				f.Shown += (s, e) => f.Close();
+				int id = 0;
+				bool copy = false;
+				f.StartForm("0001", "admin", "山田 太郎", Env, 100, ref id, ref copy);
+				Assert.Equal("0001", f.userCode);
+				Assert.Equal("山田 太郎", f.userName);
+			});
+			Assert.Empty(Msgs);
+		}
+
+		[Fact]
+		public void NumberFieldsTakeTheirBoundsAsDefined()
+		{
+			// 携帯電話: integer (restriction 4) 0以上で99999以下; メール: real 0.1以上で9.9以下
+			Exec("INSERT INTO M_Object_Define VALUES ('TextNum',0,4,1,0,1,99999,'数値'),('TextReal',0,2,1,0.1,1,9.9,'実数');" +
+				"UPDATE M_Form_Define_Sys SET Object_ID='TextNum' WHERE Form_Id=2140 AND ID='Cellphone';" +
+				"UPDATE M_Form_Define_Sys SET Object_ID='TextReal' WHERE Form_Id=2140 AND ID='EMail';");
+			Ui(() =>
+			{
+				var f = Open<EEBaseForm>(2140);
+				Assert.Equal(5, f.myText[f.SearchIndexTxt("Cellphone")].MaxLength);
+				FormDetailCls num = f.defCls[f.SearchIndex("Cellphone")], real = f.defCls[f.SearchIndex("EMail")];
+				Assert.True(f.CheckEachTxt(num, "0"));
+				Assert.True(f.CheckEachTxt(num, "99999"));
+				Assert.True(f.CheckEachTxt(real, "0.1"));
+				Assert.True(f.CheckEachTxt(real, "9.9"));
+				// mode 0 leaves the bound itself out
+				num.InputCond1 = num.InputCond3 = real.InputCond1 = real.InputCond3 = 0;
+				Assert.False(f.CheckEachTxt(num, "0"));
+				Assert.False(f.CheckEachTxt(num, "99999"));
+				Assert.False(f.CheckEachTxt(real, "0.1"));
+				Assert.False(f.CheckEachTxt(real, "9.9"));
+			});
+			Assert.Equal(new[] { "携帯電話は0より大で99999より小さいの整数で指定してください。", "携帯電話は0より大で99999より小さいの整数で指定してください。",
+				"メールは0.1より大で9.9より小さいの実数で指定してください。", "メールは0.1より大で9.9より小さいの実数で指定してください。" }, Msgs);
+		}
+
+		[Fact]
+		public void SetDataWritesGridBackToItsOwnTable()
+		{
+			Exec("UPDATE M_Form_Define_Sys SET DB_Save_Flg=1 WHERE Form_Id=2200 AND ID='HistSpread'");
+			Ui(() =>
+			{
+				var f = Open<BaseForm>(2200);
+				int stat;
+				// the buffer holds only the main table
+				Assert.True(f.SetData(out stat, 0));
+				DataTable hist = Rows("SELECT ID,Emp_Code,EnterDate,Stat_Kbn,Corp_Name,Job FROM T_Career");
+				hist.TableName = "Data1";
+				f.DataBuf.Tables.Add(hist);
+				f.DispData();
+				f.mySpread[0].ActiveSheet.Cells[0, 4].Value = "人事部";
+				Assert.True(f.SetData(out stat, 0));
+				Assert.Equal("0001|人事部", hist.Rows[0]["Emp_Code"] + "|" + hist.Rows[0]["Job"]);
+				Assert.Equal(1, f.DataBuf.Tables[f.DataBufName].Rows.Count);
+			});
+			Assert.Empty(Msgs);
 		}
 	}
 }
