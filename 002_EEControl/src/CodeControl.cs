@@ -568,11 +568,14 @@ namespace EEControl
                         dr["Value"] = "";
                         tbl.Rows.InsertAt(dr, 0);
                     }
-                    // DataSource is set before ValueMember and DisplayMember. Both member names
-                    // must exist in the table.
+                    // DataSource is set before ValueMember and DisplayMember, and its selection
+                    // change carries no code yet, so events are suppressed while the source is
+                    // bound. Both member names must exist in the table.
+                    _EventOk = false;
                     CodeCmb.DataSource = tbl;
                     CodeCmb.ValueMember = "Code";
                     CodeCmb.DisplayMember = "Value";
+                    _EventOk = true;
                 }
             }
         }
@@ -731,9 +734,11 @@ namespace EEControl
             // time.
             _EventOk = false;
             // Modified is true only after user edits, so a code written from code does not raise
-            // the event here.
+            // the event here. It is reset so that a later pass without edits does not raise it
+            // again.
             if (ctl.Modified)
             {
+                ctl.Modified = false;
                 // OnChangeCode is raised from the code box only when the combo is in use, because
                 // the name is looked up through it.
                 if (CodeCmb.Width > 0)

@@ -99,8 +99,8 @@ namespace EEControl
 			{
 				return false;
 			}
-			// An insert sets the flag, so saving again updates this record instead of inserting it
-			// twice.
+			// A successful insert sets the flag, so saving again updates this record instead of
+			// inserting it twice; after a failed insert the next save inserts again.
 			if(_UpdateFlg)
 			{
 				ret = defCls.UpdateMasterData(DataBuf,userName,userAuth);			//登録データベースを更新する
@@ -108,7 +108,7 @@ namespace EEControl
 			else
 			{
 				ret = defCls.InsertMasterData(DataBuf,userName,userAuth);			//登録データベースを更新する
-				_UpdateFlg = true;
+				_UpdateFlg = ret;
 			}
 			return ret;
 		}
@@ -135,11 +135,17 @@ namespace EEControl
 							fName = GetFileName("CSVファイル(*.csv)|*.csv|すべてのファイル(*.*)|*.*");
 							if(fName == "") return;			// キャンセル
 							ImportDac dac = new ImportDac(envCls);
-							DataTable dt = defCls.GetOutHistData(defCls[2, i].InputRestrict,code);
-							dac.ImportData(fName,dt);
+							try
+							{
+								DataTable dt = defCls.GetOutHistData(defCls[2, i].InputRestrict,code);
+								dac.ImportData(fName,dt);
 
-							MessageBox.Show("履歴情報を作成しました。");
-							dac.Dispose();
+								MessageBox.Show("履歴情報を作成しました。");
+							}
+							finally
+							{
+								dac.Dispose();
+							}
 							return;
 						}
 					}
@@ -649,7 +655,7 @@ namespace EEControl
 					if(stat == 1)
 					{
 						MessageBox.Show("現在有効なデータはありません。");
-						if(mIx >= 0)
+						if(dIx >= 0)
 						{
 							myRadio[dIx].Checked = true;
 						}

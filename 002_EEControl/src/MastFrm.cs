@@ -165,10 +165,10 @@ namespace EEControl {
 				idx = SearchIndex(SpreadMem[_RestSpreadIdx][i].Id);
 				if(idx >= 0) {
 					if(!blDelFlg) {
-						// A failed check stops copying at this field, yet the row is still flagged
-						// changed below and fields before it are already written.
+						// A failed check stops copying at this field and leaves the row unmarked;
+						// fields before it are already written.
 						if(!CheckEach(idx)) {
-							break;
+							return;
 						}
 					}
 					// DataPosX and DataPosY are 1-based offsets within a record block; with
@@ -233,6 +233,7 @@ namespace EEControl {
 				if(ConfMovePanel()) {
 					ReadData();
 					DispData(_RestSpreadIdx);
+					_UpdateFlg = false;
 					EventOk = true;
 				} else {
 					// On cancel the radio matching _CurrentMode is rechecked so the display stays
@@ -430,8 +431,8 @@ namespace EEControl {
 			int pos;
 			int kCnt;
 			string id;
-			// The first text or date field reached decides the result, because its check result is
-			// returned at once; the ID field is checked only on updates.
+			// Every text and date field is checked, and the first that fails decides the result;
+			// the ID field is checked only on updates.
 			for(kCnt = 0; kCnt < SpreadMem[idx].ObjNum; kCnt ++) {	//次に属性データ内の桁数だけチェック
 				spos = (int)SpreadMem[idx][kCnt].DataPosX -1;
 				if(spos >=0) {
@@ -445,9 +446,13 @@ namespace EEControl {
 						}
 					} else {
 						if(SpreadMem[idx][kCnt].ObjectType == OBJ_TEXT) {
-							return CheckEachTxt(SpreadMem[idx][kCnt], mySpread[_RestSpreadIdx].ActiveSheet.Cells[pos,spos].Value);
+							if(!CheckEachTxt(SpreadMem[idx][kCnt], mySpread[_RestSpreadIdx].ActiveSheet.Cells[pos,spos].Value)) {
+								return false;
+							}
 						} else if(SpreadMem[idx][kCnt].ObjectType == OBJ_TIMEPICKER) {
-							return CheckEachTime(SpreadMem[idx][kCnt], mySpread[idx].ActiveSheet.Cells[pos, spos].Value);
+							if(!CheckEachTime(SpreadMem[idx][kCnt], mySpread[idx].ActiveSheet.Cells[pos, spos].Value)) {
+								return false;
+							}
 						}
 					}
 				}
@@ -509,13 +514,12 @@ namespace EEControl {
 		/// </summary>
 		/// <param name="idx">Spread/Formのindex</param>
 		public virtual void DispData(int idx) {
-			// An empty buffer returns before the grid is cleared, so stale rows stay shown.
-			if(!CheckDatabuf()) {
-				return;
-			}
+			// The grid is cleared first, so an empty buffer leaves no stale rows shown.
 			EventOk = false;
 			mySpread[idx].ActiveSheet.Rows.Count = 0;
-			DispSearchData(idx,DataBufName);
+			if(CheckDatabuf()) {
+				DispSearchData(idx,DataBufName);
+			}
 			// In view-only mode the new, copy, save and apply buttons are disabled, and cell
 			// clicks below lock the edit controls.
 			if(_CurrentMode == MODE_EDITLIST) {
@@ -609,8 +613,9 @@ namespace EEControl {
 			}
 			EventOk = false;
 			row = e.Row;
-			// A click past the last row leaves EventOk false.
+			// A click past the last row (or on an empty grid) loads nothing.
 			if(sp1.ActiveSheet.Rows.Count <= row) {
+				EventOk = true;
 				return ;
 			}
 			if(row >= 0) {
@@ -621,8 +626,9 @@ namespace EEControl {
 					EventOk = true;
 					return ;
 				}
-				// Rows marked "Del" are not loaded into the controls, and EventOk is left false.
+				// Rows marked "Del" are not loaded into the controls.
 				if(sp1.ActiveSheet.RowHeader.Cells[row, 0].Text == "Del") {
+					EventOk = true;
 					return ;
 				}
 				// The visible row index is converted to the first grid row of its record block.
@@ -724,10 +730,10 @@ namespace EEControl {
 					}
 					for(i = 0; i < SpreadMem[_RestSpreadIdx].ObjNum; i++) {	//ID・コード以外の項目をコピー
 						pos = row + (int) SpreadMem[_RestSpreadIdx][i].DataPosY-1;
-						// _CodeCol is a grid column index but is compared to a field index here,
-						// so the skip matches only when the two coincide.
-						if(i != idIndex && i != _CodeCol) {
-							mySpread[_RestSpreadIdx].ActiveSheet.Cells[pos + (int)SpreadMem[_RestSpreadIdx].FormHeight, i].Value = mySpread[0].ActiveSheet.Cells[pos, i].Value;
+						// Each field is copied in its own grid column, which is what _CodeCol holds.
+						int col = (int)SpreadMem[_RestSpreadIdx][i].DataPosX-1;
+						if(i != idIndex && col != _CodeCol) {
+							mySpread[_RestSpreadIdx].ActiveSheet.Cells[pos + (int)SpreadMem[_RestSpreadIdx].FormHeight, col].Value = mySpread[0].ActiveSheet.Cells[pos, col].Value;
 						}
 					}
 					mySpread[0].ActiveSheet.RowHeader.Cells[row + (int)SpreadMem[_RestSpreadIdx].FormHeight, 0].Text = "New";

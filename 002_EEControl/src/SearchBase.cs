@@ -519,7 +519,7 @@ namespace EEControl
 
 			if ( path1 != "" )
 				mySpread[ 0 ].ActiveSheet.LoadTextFile( path1, false,
-					IncludeHeaders.BothCustomOnly, "\r", ",", "" );
+					IncludeHeaders.BothCustomOnly, "\r\n", ",", "" );
 		}
 		/// <summary>
 		/// CSV出力時のDB取得
@@ -549,8 +549,8 @@ namespace EEControl
 
 				if ( dset != null )
 				{
-					EEMess.ImportDac imp = new EEMess.ImportDac( envCls );
-					bret = imp.ImportData( filePath, dset.Tables[ 0 ] );
+					using ( EEMess.ImportDac imp = new EEMess.ImportDac( envCls ) )
+						bret = imp.ImportData( filePath, dset.Tables[ 0 ] );
 				}
 
 				if ( bret == true )

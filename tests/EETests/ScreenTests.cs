@@ -313,5 +313,115 @@ namespace EETests
 			Assert.Equal("男", rec["Sex"]);
 			Assert.Equal("在職", rec["Stat"]);
 		}
+
+		// ---- screen framework: code control, one-record form and grid-list form ----
+
+		/// <summary>Raises Validated on c, as focus leaving it does.</summary>
+		static void Leave(Control c) { typeof(Control).GetMethod("OnValidated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { EventArgs.Empty }); }
+
+		[Fact]
+		public void CodeControlRaisesChangeOnlyForTypedCode()
+		{
+			Ui(() =>
+			{
+				var f = Open<EmpSetFrm>(2110);
+				var codes = new List<string>();
+				// a code control given its list as CreateCode gives it: binding the list is no code change
+				using (var built = new CodeControl { CodeTextWidth = 5, ComboWidth = 10 })
+				{
+					built.OnChangeCode += (s, code) => codes.Add(code);
+					built.CmbSource = f.defCls.GetSelData("BossCodeCt");
+					Assert.Equal("", built.GetCode());
+					Assert.Empty(codes);
+				}
+				// a new employee: the user types a code and leaves the box, later passes through it without edits
+				CodeControl cc = f.myCode[f.SearchIndexCode("BossCodeCt")];
+				cc.OnChangeCode += (s, code) => codes.Add(code);
+				var txt = (TextBox)cc.Controls["CodeTxt"];
+				txt.Text = "0009";
+				txt.Modified = true;
+				Leave(txt);
+				Leave(txt);
+				Assert.Equal(new[] { "0009" }, codes);
+			});
+			Assert.Empty(Msgs);
+		}
+
+		[Fact]
+		public void ReloadWithoutValidRowOnFormWithoutDisplayRadio()
+		{
+			Exec("DELETE FROM M_Form_Define WHERE Form_Id=2110 AND ID='DispOnlyRadio'");
+			Ui(() =>
+			{
+				var f = Open<EmpSetFrm>(2110, "0001");
+				Exec("UPDATE M_Emp SET Status_Flg=2 WHERE Emp_Code='0001'");
+				f.GetCodeData("0001", "BossCodeCt");
+			});
+			Assert.Equal(new[] { "現在有効なデータはありません。" }, Msgs);
+		}
+
+		[Fact]
+		public void MastFrmSaveChecksEveryFieldOfRow()
+		{
+			Ui(() =>
+			{
+				var f = Open<EEmpHistSetFrm>(2200, "0001");
+				SheetView sh = f.mySpread[0].ActiveSheet;
+				f.New_Click(null, EventArgs.Empty);
+				f.myTimePicker[f.SearchIndexPicker("EnterDate")].Value = new DateTime(2010, 4, 1);
+				f.myCombo[f.SearchIndexCmb("Stat_Kbn")].SelectedValue = "20";
+				f.Apply_Click(null, EventArgs.Empty);
+				// a grid value that only its column's check sees (as a CSV load leaves it): 41 characters in 職務
+				sh.Cells[0, 4].Value = new string('長', 41);
+				Assert.False(f.SaveExecFunc());
+			});
+			Assert.Equal(new[] { "職務は最大40文字までにしてください。" }, Msgs);
+			Assert.Equal("1", List("SELECT count(*) FROM T_Career"));
+		}
+
+		[Fact]
+		public void MastFrmCopiesFieldsIntoTheirColumns()
+		{
+			Ui(() =>
+			{
+				var f = Open<EEmpHistSetFrm>(2200, "0001");
+				SheetView sh = f.mySpread[0].ActiveSheet;
+				f.Copy_Click(null, EventArgs.Empty);
+				Assert.Equal("|2005年04月01日|入社||総務部", Row(sh, 1));
+				Assert.Equal("New", sh.RowHeader.Cells[1, 0].Text);
+			});
+			Assert.Empty(Msgs);
+		}
+
+		[Fact]
+		public void MastFrmDeletedRowsKeepGridResponsiveAndClearIt()
+		{
+			Exec("INSERT INTO T_Career (Emp_Code,EnterDate,Stat_Kbn,Corp_Name,Job,Update_Emp_Name) VALUES ('0001','2010-04-01 00:00:00',20,'本社','営業部','0001')");
+			Ui(() =>
+			{
+				var f = Open<EEmpHistSetFrm>(2200, "0001");
+				SheetView sh = f.mySpread[0].ActiveSheet;
+				TextBox job = f.myText[f.SearchIndexTxt("Job")];
+				Action<int> click = r =>
+				{
+					sh.AddSelection(r, 0, 1, sh.ColumnCount);
+					f.mySpread_CellClick(f.mySpread[0], new CellClickEventArgs(null, r, 0, 0, 0, MouseButtons.Left, false, false));
+				};
+				Assert.Equal(2, sh.RowCount);
+				click(0);
+				f.DeleteExecFunc(null);
+				f.editFlag = false;		// the discard prompt answered OK
+				click(0);
+				click(1);
+				Assert.Equal(sh.Cells[1, 4].Text, job.Text);
+				f.DeleteExecFunc(null);
+				Assert.True(f.SaveExecFunc());
+				Assert.Equal(0, sh.RowCount);
+				f.New_Click(null, EventArgs.Empty);
+				Assert.Equal("", job.Text);
+			});
+			Assert.Empty(Msgs);
+			Assert.Equal("0", List("SELECT count(*) FROM T_Career"));
+		}
 	}
 }
