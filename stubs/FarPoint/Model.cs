@@ -1,5 +1,5 @@
 // Stand-in for the FarPoint Spread grid (assembly FarPoint), written for this project from the
-// way 002_EEControl calls it. Own code, not the vendor's: only the types and members the
+// way EEControl calls it. Own code, not the vendor's: only the types and members the
 // callers use.
 
 using System.Collections.Generic;
