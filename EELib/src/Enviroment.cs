@@ -43,7 +43,7 @@ namespace EELib
             _Downloads = "";
             _OutForm = "";
         }
-        //ERP.The environment variable file read
+        //ERP.iniの読み込み
         public bool GetEnvironment()
         {
             string p_strLine;
@@ -109,7 +109,7 @@ namespace EELib
             }
             return p_OK;
         }
-        //ERP.The environment variable file to write
+        //ERP.iniへの書き込み
         public bool SetEnvironment()
         {
             string logstr = "LogFileName:";
