@@ -30,17 +30,17 @@ namespace EELib
             else
             {
                 //通常のファイルの書き込み作成
-                System.IO.StreamWriter sr = System.IO.File.CreateText(prvlogFileName);
+                System.IO.StreamWriter sw = System.IO.File.CreateText(prvlogFileName);
                 try
                 {
-                    sr.Write(System.DateTime.Now + ":" + string.Format("{0,3:000}", System.DateTime.Now.Millisecond));
-                    sr.Write(" " + string.Format("{0,4:0000}", (long)ts.TotalMilliseconds) + " ");
-                    sr.WriteLine(comText);
-                    sr.Close();
+                    sw.Write(System.DateTime.Now + ":" + string.Format("{0,3:000}", System.DateTime.Now.Millisecond));
+                    sw.Write(" " + string.Format("{0,4:0000}", (long)ts.TotalMilliseconds) + " ");
+                    sw.WriteLine(comText);
+                    sw.Close();
                 }
                 finally
                 {
-                    sr.Dispose();
+                    sw.Dispose();
                 }
             }
 
