@@ -139,10 +139,10 @@ namespace EEdb
 		/// <returns></returns>
 		public System.Data.DataTable Execute()
 		{
-			using (System.Data.SQLite.SQLiteDataAdapter a = new System.Data.SQLite.SQLiteDataAdapter (quearyString, connection))
+			using (System.Data.SQLite.SQLiteDataAdapter da = new System.Data.SQLite.SQLiteDataAdapter (quearyString, connection))
 			{
 				System.Data.DataTable	ds = new System.Data.DataTable();
-				a.Fill(ds);
+				da.Fill(ds);
 				return ds	;
 			}
 		}
@@ -153,10 +153,10 @@ namespace EEdb
 		/// <returns></returns>
 		public System.Data.DataSet Execute2()
 		{
-			using (System.Data.SQLite.SQLiteDataAdapter a = new System.Data.SQLite.SQLiteDataAdapter (quearyString, connection))
+			using (System.Data.SQLite.SQLiteDataAdapter da = new System.Data.SQLite.SQLiteDataAdapter (quearyString, connection))
 			{
 				System.Data.DataSet	ds = new System.Data.DataSet();
-				a.Fill(ds);
+				da.Fill(ds);
 				return ds;
 			}
 		}
