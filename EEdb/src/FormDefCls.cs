@@ -1797,7 +1797,6 @@ namespace EEdb
 
 		public void DataParamSet(string TableName, DataTable dt, int row, String updateEmp, int req)
 		{
-			new StringBuilder();
 			DataRow dr = dt.Rows[row];
 
 			int ikeyCol = -1;
