@@ -1224,9 +1224,7 @@ namespace EEdb
 			// 更新実行
 			DataTable dt = ds.Tables[0];
 			string tableName = tinfo[2];
-			string UpdateEmp = UpEmp;
-			int stat = 0;
-			bool ret = UpdateDataEach4Mast(dt, tableName, UpdateEmp, stat, tinfo[0]);
+			bool ret = UpdateDataEach4Mast(dt, tableName, UpEmp, 0, tinfo[0]);
 
 			if (ret)
 			{
