@@ -1022,14 +1022,14 @@ namespace EEdb
 
 			char[] sep = { ';' };
 
-			DataSet  tam = Execute2();
-			if (frmInf == null || tam.Tables[0].Rows.Count == 0)
+			DataSet  tableInfoRs = Execute2();
+			if (frmInf == null || tableInfoRs.Tables[0].Rows.Count == 0)
 			{
 				Disconnect();
 				return null;
 			}
 
-			string[] tinfo = tam.Tables[0].Rows[0][0].ToString().Split(sep);
+			string[] tinfo = tableInfoRs.Tables[0].Rows[0][0].ToString().Split(sep);
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
@@ -1071,14 +1071,14 @@ namespace EEdb
 					   "  WHERE fm.ID=" + formid.ToString();
 
 			char[] sep = { ';' };
-			DataSet  tam = Execute2();
-			if (frmInf == null || tam.Tables[0].Rows.Count == 0)
+			DataSet  tableInfoRs = Execute2();
+			if (frmInf == null || tableInfoRs.Tables[0].Rows.Count == 0)
 			{
 				Disconnect();
 				return null;
 			}
 
-			string[] tinfo = tam.Tables[0].Rows[0][0].ToString().Split(sep);
+			string[] tinfo = tableInfoRs.Tables[0].Rows[0][0].ToString().Split(sep);
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
