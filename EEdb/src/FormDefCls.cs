@@ -1506,12 +1506,12 @@ namespace EEdb
 		{
 			bool first = false, keyfirst = false;
 
-			StringBuilder insStr = new StringBuilder();
-			StringBuilder setStr = new StringBuilder();
+			StringBuilder updStr = new StringBuilder();
+			StringBuilder whereStr = new StringBuilder();
 
-			insStr.Append("UPDATE ");
-			insStr.Append(TableName);
-			insStr.Append(" SET ");
+			updStr.Append("UPDATE ");
+			updStr.Append(TableName);
+			updStr.Append(" SET ");
 
 			keyfirst = false;
 			for (int i = 0; i < _Detail.Length; i++)
@@ -1526,15 +1526,15 @@ namespace EEdb
 				{
 					if (first)
 					{
-						insStr.Append(",");
+						updStr.Append(",");
 					}
 					else
 					{
 						first = true;
 					}
-					insStr.Append(_Detail[i].DBColumnName);
-					insStr.Append("=");
-					insStr.Append("?");
+					updStr.Append(_Detail[i].DBColumnName);
+					updStr.Append("=");
+					updStr.Append("?");
 				}
 				else if (_Detail[i].SaveFlg == 1)
 				{
@@ -1545,24 +1545,24 @@ namespace EEdb
 					{
 						if (keyfirst)
 						{
-							setStr.Append(" AND ");
+							whereStr.Append(" AND ");
 						}
 						else
 						{
 							keyfirst = true;
 						}
-						setStr.Append(_Detail[i].DBColumnName);
-						setStr.Append("=");
-						setStr.Append("?");
+						whereStr.Append(_Detail[i].DBColumnName);
+						whereStr.Append("=");
+						whereStr.Append("?");
 					}
 				}
 			}
 
-			if (insStr.Length > 0)
+			if (updStr.Length > 0)
 			{
-				insStr.Append(",Update_Date=datetime('now', 'localtime')");
-				insStr.Append(",Update_Emp_Name=");
-				insStr.Append("?");
+				updStr.Append(",Update_Date=datetime('now', 'localtime')");
+				updStr.Append(",Update_Emp_Name=");
+				updStr.Append("?");
 			}
 
 			if (code != null)
@@ -1571,19 +1571,19 @@ namespace EEdb
 				{
 					if (keyfirst)
 					{
-						setStr.Append(" AND ");
+						whereStr.Append(" AND ");
 					}
 					else
 					{
 						keyfirst = true;
 					}
-					setStr.Append(code[i]);
-					setStr.Append("=");
-					setStr.Append("?");
+					whereStr.Append(code[i]);
+					whereStr.Append("=");
+					whereStr.Append("?");
 				}
 			}
 
-			return insStr.ToString() + " WHERE " + setStr.ToString();
+			return updStr.ToString() + " WHERE " + whereStr.ToString();
 		}
 
 		public virtual Boolean InsertDataBatch(String TableName,
