@@ -1925,7 +1925,7 @@ namespace EEdb
 			string codestr, params String[] keycol)
 		{
 			StringBuilder delStr = new StringBuilder();
-			string sWhere;
+			string strSql;
 
 			bool ret = false;
 			string[] code = codestr.Split(',');
@@ -1958,9 +1958,9 @@ namespace EEdb
 					}
 				}
 
-				sWhere = "DELETE FROM " + TableName + " WHERE  " + delStr;
+				strSql = "DELETE FROM " + TableName + " WHERE  " + delStr;
 
-				SetParamSQL(sWhere);
+				SetParamSQL(strSql);
 
 				foreach (DataRow dr in dt.Rows)
 				{
