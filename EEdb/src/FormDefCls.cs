@@ -1022,14 +1022,14 @@ namespace EEdb
 
 			char[] sep = { ';' };
 
-			DataSet  tam = Execute2();
-			if (frmInf == null || tam.Tables[0].Rows.Count == 0)
+			DataSet  tableInfoRs = Execute2();
+			if (frmInf == null || tableInfoRs.Tables[0].Rows.Count == 0)
 			{
 				Disconnect();
 				return null;
 			}
 
-			string[] tinfo = tam.Tables[0].Rows[0][0].ToString().Split(sep);
+			string[] tinfo = tableInfoRs.Tables[0].Rows[0][0].ToString().Split(sep);
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
@@ -1071,14 +1071,14 @@ namespace EEdb
 					   "  WHERE fm.ID=" + formid.ToString();
 
 			char[] sep = { ';' };
-			DataSet  tam = Execute2();
-			if (frmInf == null || tam.Tables[0].Rows.Count == 0)
+			DataSet  tableInfoRs = Execute2();
+			if (frmInf == null || tableInfoRs.Tables[0].Rows.Count == 0)
 			{
 				Disconnect();
 				return null;
 			}
 
-			string[] tinfo = tam.Tables[0].Rows[0][0].ToString().Split(sep);
+			string[] tinfo = tableInfoRs.Tables[0].Rows[0][0].ToString().Split(sep);
 
 			if (tinfo == null || tinfo.Length < 3)
 			{
@@ -1224,9 +1224,7 @@ namespace EEdb
 			// 更新実行
 			DataTable dt = ds.Tables[0];
 			string tableName = tinfo[2];
-			string UpdateEmp = UpEmp;
-			int stat = 0;
-			bool ret = UpdateDataEach4Mast(dt, tableName, UpdateEmp, stat, tinfo[0]);
+			bool ret = UpdateDataEach4Mast(dt, tableName, UpEmp, 0, tinfo[0]);
 
 			if (ret)
 			{
@@ -1508,12 +1506,12 @@ namespace EEdb
 		{
 			bool first = false, keyfirst = false;
 
-			StringBuilder insStr = new StringBuilder();
-			StringBuilder setStr = new StringBuilder();
+			StringBuilder updStr = new StringBuilder();
+			StringBuilder whereStr = new StringBuilder();
 
-			insStr.Append("UPDATE ");
-			insStr.Append(TableName);
-			insStr.Append(" SET ");
+			updStr.Append("UPDATE ");
+			updStr.Append(TableName);
+			updStr.Append(" SET ");
 
 			keyfirst = false;
 			for (int i = 0; i < _Detail.Length; i++)
@@ -1528,15 +1526,15 @@ namespace EEdb
 				{
 					if (first)
 					{
-						insStr.Append(",");
+						updStr.Append(",");
 					}
 					else
 					{
 						first = true;
 					}
-					insStr.Append(_Detail[i].DBColumnName);
-					insStr.Append("=");
-					insStr.Append("?");
+					updStr.Append(_Detail[i].DBColumnName);
+					updStr.Append("=");
+					updStr.Append("?");
 				}
 				else if (_Detail[i].SaveFlg == 1)
 				{
@@ -1547,24 +1545,24 @@ namespace EEdb
 					{
 						if (keyfirst)
 						{
-							setStr.Append(" AND ");
+							whereStr.Append(" AND ");
 						}
 						else
 						{
 							keyfirst = true;
 						}
-						setStr.Append(_Detail[i].DBColumnName);
-						setStr.Append("=");
-						setStr.Append("?");
+						whereStr.Append(_Detail[i].DBColumnName);
+						whereStr.Append("=");
+						whereStr.Append("?");
 					}
 				}
 			}
 
-			if (insStr.Length > 0)
+			if (updStr.Length > 0)
 			{
-				insStr.Append(",Update_Date=datetime('now', 'localtime')");
-				insStr.Append(",Update_Emp_Name=");
-				insStr.Append("?");
+				updStr.Append(",Update_Date=datetime('now', 'localtime')");
+				updStr.Append(",Update_Emp_Name=");
+				updStr.Append("?");
 			}
 
 			if (code != null)
@@ -1573,19 +1571,19 @@ namespace EEdb
 				{
 					if (keyfirst)
 					{
-						setStr.Append(" AND ");
+						whereStr.Append(" AND ");
 					}
 					else
 					{
 						keyfirst = true;
 					}
-					setStr.Append(code[i]);
-					setStr.Append("=");
-					setStr.Append("?");
+					whereStr.Append(code[i]);
+					whereStr.Append("=");
+					whereStr.Append("?");
 				}
 			}
 
-			return insStr.ToString() + " WHERE " + setStr.ToString();
+			return updStr.ToString() + " WHERE " + whereStr.ToString();
 		}
 
 		public virtual Boolean InsertDataBatch(String TableName,
@@ -1797,7 +1795,6 @@ namespace EEdb
 
 		public void DataParamSet(string TableName, DataTable dt, int row, String updateEmp, int req)
 		{
-			new StringBuilder();
 			DataRow dr = dt.Rows[row];
 
 			int ikeyCol = -1;
@@ -1928,7 +1925,7 @@ namespace EEdb
 			string codestr, params String[] keycol)
 		{
 			StringBuilder delStr = new StringBuilder();
-			string sWhere;
+			string strSql;
 
 			bool ret = false;
 			string[] code = codestr.Split(',');
@@ -1961,9 +1958,9 @@ namespace EEdb
 					}
 				}
 
-				sWhere = "DELETE FROM " + TableName + " WHERE  " + delStr;
+				strSql = "DELETE FROM " + TableName + " WHERE  " + delStr;
 
-				SetParamSQL(sWhere);
+				SetParamSQL(strSql);
 
 				foreach (DataRow dr in dt.Rows)
 				{
