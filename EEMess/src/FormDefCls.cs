@@ -210,11 +210,11 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[0] == null)
+                if (_ControlNum[cTextType] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[0].Length;
+                return _ControlNum[cTextType].Length;
             }
             set
             {
@@ -223,7 +223,7 @@ namespace EEMess
                 // empty.
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[0], value);
+                    Array.Resize(ref _ControlNum[cTextType], value);
                 }
             }
         }
@@ -236,17 +236,17 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[6] == null)
+                if (_ControlNum[cLabelType] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[6].Length;
+                return _ControlNum[cLabelType].Length;
             }
             set
             {
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[6], value);
+                    Array.Resize(ref _ControlNum[cLabelType], value);
                 }
             }
         }
@@ -259,17 +259,17 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[2] == null)
+                if (_ControlNum[cButtonType] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[2].Length;
+                return _ControlNum[cButtonType].Length;
             }
             set
             {
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[2], value);
+                    Array.Resize(ref _ControlNum[cButtonType], value);
                 }
             }
         }
@@ -282,17 +282,17 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[1] == null)
+                if (_ControlNum[cComboType] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[1].Length;
+                return _ControlNum[cComboType].Length;
             }
             set
             {
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[1], value);
+                    Array.Resize(ref _ControlNum[cComboType], value);
                 }
             }
         }
@@ -305,17 +305,17 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[3] == null)
+                if (_ControlNum[cRadioType] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[3].Length;
+                return _ControlNum[cRadioType].Length;
             }
             set
             {
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[3], value);
+                    Array.Resize(ref _ControlNum[cRadioType], value);
                 }
             }
         }
@@ -328,17 +328,17 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[4] == null)
+                if (_ControlNum[cCheckType] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[4].Length;
+                return _ControlNum[cCheckType].Length;
             }
             set
             {
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[4], value);
+                    Array.Resize(ref _ControlNum[cCheckType], value);
                 }
             }
         }
@@ -351,17 +351,17 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[5] == null)
+                if (_ControlNum[cSpreadType] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[5].Length;
+                return _ControlNum[cSpreadType].Length;
             }
             set
             {
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[5], value);
+                    Array.Resize(ref _ControlNum[cSpreadType], value);
                 }
             }
         }
@@ -374,17 +374,17 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[7] == null)
+                if (_ControlNum[cGroupType] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[7].Length;
+                return _ControlNum[cGroupType].Length;
             }
             set
             {
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[7], value);
+                    Array.Resize(ref _ControlNum[cGroupType], value);
                 }
             }
         }
@@ -397,17 +397,17 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[8] == null)
+                if (_ControlNum[cTimePicker] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[8].Length;
+                return _ControlNum[cTimePicker].Length;
             }
             set
             {
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[8], value);
+                    Array.Resize(ref _ControlNum[cTimePicker], value);
                 }
             }
         }
@@ -420,17 +420,17 @@ namespace EEMess
             {
                 // nullの場合、0を返す
                 // nullだとIndexerでエラーになる
-                if (_ControlNum[9] == null)
+                if (_ControlNum[cImageBox] == null)
                 {
                     return 0;
                 }
-                return _ControlNum[9].Length;
+                return _ControlNum[cImageBox].Length;
             }
             set
             {
                 if (value > 0)
                 {
-                    Array.Resize(ref _ControlNum[9], value);
+                    Array.Resize(ref _ControlNum[cImageBox], value);
                 }
             }
         }
@@ -929,18 +929,18 @@ namespace EEMess
                 {
                     // && binds tighter than ||. So InputRestrict 4, checkbox and radio controls
                     // always get Int32, and InputRestrict 1 gives Int32 only for text controls.
-                    if (_Detail[j].ObjectType == 0 && _Detail[j].InputRestrict == 1 ||
+                    if (_Detail[j].ObjectType == cTextType && _Detail[j].InputRestrict == 1 ||
                         _Detail[j].InputRestrict == 4 ||
-                        _Detail[j].ObjectType == 4 ||
-                        _Detail[j].ObjectType == 3)
+                        _Detail[j].ObjectType == cCheckType ||
+                        _Detail[j].ObjectType == cRadioType)
                     {
                         dt.Columns.Add(this._Detail[j].Id, typeof(Int32));
                     }
-                    else if (_Detail[j].ObjectType == 0 && _Detail[j].InputRestrict == 2)
+                    else if (_Detail[j].ObjectType == cTextType && _Detail[j].InputRestrict == 2)
                     {
                         dt.Columns.Add(this._Detail[j].Id, typeof(Single));
                     }
-                    else if (_Detail[j].ObjectType == 8)
+                    else if (_Detail[j].ObjectType == cTimePicker)
                     {
                         // Time picker controls (type 8) store DateTime. Anything not matched above
                         // is kept as a string.
