@@ -100,8 +100,7 @@ namespace EEMess
         public DataTable GetAuthList()
         {
             EEdb.AuthDac auth = new EEdb.AuthDac(_EnvCls);
-            DataTable dtb = auth.GetAuthList();
-            return dtb;
+            return auth.GetAuthList();
         }
     }
 }

@@ -824,8 +824,7 @@ namespace EEMess
         /// <returns></returns>
         public DataTable GetOutHistData(int FormId, string keyCode)
         {
-            DataTable dt = oFdc.GetOutHistData(FormId, keyCode);
-            return dt;
+            return oFdc.GetOutHistData(FormId, keyCode);
         }
         /// <summary>
         /// 指定データを取得する
@@ -836,8 +835,7 @@ namespace EEMess
         /// <returns>抽出データ</returns>
         public DataSet ReadData(Int32 formid, String code, Int32 stat, String Auth)
         {
-            DataSet rc = oFdc.ReadDataCode(stat, code, formid, Auth);
-            return rc;
+            return oFdc.ReadDataCode(stat, code, formid, Auth);
         }
         /// <summary>
         /// 指定データを取得する
@@ -847,8 +845,7 @@ namespace EEMess
         /// <returns>抽出データ</returns>
         public DataSet ReadDataId(Int32 formid, Int32 id, String Auth)
         {
-            DataSet rc = oFdc.ReadDataId(id, formid, Auth);
-            return rc;
+            return oFdc.ReadDataId(id, formid, Auth);
         }
         /// <summary>
         /// 検索データを取得する
@@ -859,8 +856,7 @@ namespace EEMess
         /// <returns></returns>
         public DataSet SearchData(DataSet condTable, FormDefCls resDef, String Auth)
         {
-            DataSet rs = oFdc.SearchData(condTable, _Id, resDef.Id, Auth);
-            return rs;
+            return oFdc.SearchData(condTable, _Id, resDef.Id, Auth);
         }
         /// <summary>
         /// 追加する
@@ -869,8 +865,7 @@ namespace EEMess
         /// <returns>true=OK/false=NG</returns>
         public bool InsertMasterData(DataSet dt, String Ucode, String Auth)
         {
-            bool ret = oFdc.InsertMaster(_Id, dt, Ucode, Auth);
-            return ret;
+            return oFdc.InsertMaster(_Id, dt, Ucode, Auth);
         }
         /// <summary>
         /// 全部更新する
@@ -879,8 +874,7 @@ namespace EEMess
         /// <returns>true=OK/false=NG</returns>
         public bool UpdateMasterDataBatch(DataSet dt, String Ucode, String Auth)
         {
-            bool ret = oFdc.UpdateTable4Mast(_Id, dt, Auth, Ucode);
-            return ret;
+            return oFdc.UpdateTable4Mast(_Id, dt, Auth, Ucode);
         }
         /// <summary>
         /// 更新する
@@ -889,8 +883,7 @@ namespace EEMess
         /// <returns>true=OK/false=NG</returns>
         public bool UpdateMasterData(DataSet dt, String Ucode, String Auth)
         {
-            bool ret = oFdc.UpdateMaster(_Id, dt, Ucode, Auth);
-            return ret;
+            return oFdc.UpdateMaster(_Id, dt, Ucode, Auth);
         }
         /// <summary>
         /// 更新する
@@ -900,8 +893,7 @@ namespace EEMess
         /// <returns>true=OK/false=NG</returns>
         public bool UpdateDataTable(DataSet dt, String Ucode, String Auth, params String[] code)
         {
-            bool ret = oFdc.UpdateTable(_Id, dt, Auth, Ucode, code);
-            return ret;
+            return oFdc.UpdateTable(_Id, dt, Auth, Ucode, code);
         }
         /// <summary>
         /// 抹消する
@@ -910,8 +902,7 @@ namespace EEMess
         /// <returns>true=OK/false=NG</returns>
         public bool DeleteMasterData(int dataid, String Ucode)
         {
-            bool ret = oFdc.DeleteMaster(_Id, dataid, Ucode);
-            return ret;
+            return oFdc.DeleteMaster(_Id, dataid, Ucode);
         }
         /// <summary>
         /// 更新データを表わすテーブルを生成する
@@ -960,8 +951,7 @@ namespace EEMess
         /// <returns>抽出データ</returns>
         public DataSet ReadDataCom(Int32 stat, Int32 formId, String Auth)
         {
-            DataSet rs = oFdc.ReadData(stat, formId, Auth);
-            return rs;
+            return oFdc.ReadData(stat, formId, Auth);
         }
         /// <summary>
         /// 指定のデータを全て取得する（Flg:21=テキストの場合）
@@ -969,8 +959,7 @@ namespace EEMess
         /// <returns>抽出データ</returns>
         public DataSet ReadDataComAll(Int32 stat, Int32 formId, String Auth)
         {
-            DataSet rs = oFdc.ReadDataAll(stat, formId, Auth);
-            return rs;
+            return oFdc.ReadDataAll(stat, formId, Auth);
         }
 
     }
