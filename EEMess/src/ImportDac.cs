@@ -158,7 +158,7 @@ namespace EEMess
                     {
                         break;
                     }
-                    String caption = dt.Columns[i + j].Caption.ToString();
+                    String caption = dt.Columns[i + j].Caption;
                     if (onePa != "")
                     {
                         onePa += "\t";
