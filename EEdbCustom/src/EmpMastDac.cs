@@ -269,20 +269,20 @@ namespace EEdbCustom
 			//WHEREの条件を作る
 			string filter = CreateSearchStr(keyDs);
 
-			DataTable Taisyoku = GetFormDataStruct(formid,AuthType);
+			DataTable frmInf = GetFormDataStruct(formid,AuthType);
 			// Age in whole years: the difference of the years, less one while this year's
 			// birthday is still to come.
 			SrchStr = "SELECT M_EMP.Emp_Code Emp_Code, M_EMP.Emp_Name Emp_Name, M_EMP.Furigana Furigana, M_EMP_EXT.Org_Name Org_Name, " + 
 				"(strftime('%Y','now','localtime') - strftime('%Y',M_EMP.Birth)) - (strftime('%m-%d','now','localtime') < strftime('%m-%d',M_EMP.Birth)) Age "+ 
 				" FROM M_EMP LEFT OUTER JOIN M_EMP_EXT ON M_Emp.Emp_Code = M_EMP_EXT.Emp_Code AND M_EMP_EXT.Status_Flg=1" +
 
-				" WHERE " + CreateCond(keyDs.Tables[0],Taisyoku,AddWhere()) + " AND " + filter + Order + " ORDER BY M_EMP.Emp_Code";
+				" WHERE " + CreateCond(keyDs.Tables[0],frmInf,AddWhere()) + " AND " + filter + Order + " ORDER BY M_EMP.Emp_Code";
 
 			SetParamSQL(SrchStr);
-			// Taisyoku must stay alive until the condition parameters are bound, so it is disposed
+			// frmInf must stay alive until the condition parameters are bound, so it is disposed
 			// only after that.
-			SetCondParam(keyDs.Tables[0],Taisyoku);
-			Taisyoku.Dispose();
+			SetCondParam(keyDs.Tables[0],frmInf);
+			frmInf.Dispose();
 			DataSet ret = ExecuteParam2();
 			Disconnect();
 			return(ret);
@@ -320,17 +320,17 @@ namespace EEdbCustom
 			string filter = CreateSearchStr(keyDs);
 
 			Connect();
-			DataTable Taisyoku = GetFormDataStruct(formid,AuthType);
+			DataTable frmInf = GetFormDataStruct(formid,AuthType);
 
 			string SrchStr = "SELECT M_EMP.Emp_Code Emp_Code, M_EMP.Emp_Name Emp_Name, "+ 
 				" substr(M_EMP2.Zip,1,3) || '-' || substr(M_EMP2.Zip,4,4) Zip, M_EMP2.Address Address, M_EMP2.TEL TEL,"+
 				" M_EMP2.Cellphone Cellphone " +
 				" FROM M_EMP LEFT OUTER JOIN M_EMP2 ON M_Emp.Emp_Code = M_EMP2.Emp_Code AND M_EMP2.Status_Flg=1" +
-				" WHERE " + CreateCond(keyDs.Tables[0],Taisyoku,AddWhere()) + " AND " + filter ;
+				" WHERE " + CreateCond(keyDs.Tables[0],frmInf,AddWhere()) + " AND " + filter ;
 
 			SetParamSQL(SrchStr);
-			SetCondParam(keyDs.Tables[0],Taisyoku);
-			Taisyoku.Dispose();
+			SetCondParam(keyDs.Tables[0],frmInf);
+			frmInf.Dispose();
 			DataSet ret = ExecuteParam2();
 			Disconnect();
 			return(ret);
