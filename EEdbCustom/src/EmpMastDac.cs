@@ -250,9 +250,7 @@ namespace EEdbCustom
 			string filter = CreateSearchStr(keyDs);
 
 			//文字列検索
-			DataSet ret = SearchData(keyDs,formid,resid,AuthType,filter);
-
-			return(ret);
+			return(SearchData(keyDs,formid,resid,AuthType,filter));
 		}
 		#endregion
 
