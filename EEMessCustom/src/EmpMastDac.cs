@@ -5,7 +5,6 @@ using EEMess;
 
 namespace EEMessCustom
 {
-	using EEdb = EEdbCustom;
 	/// <summary>
 	/// Each method opens its own EEdbCustom helper on the shared environment, makes one call and
 	/// disposes it before returning.
@@ -17,7 +16,7 @@ namespace EEMessCustom
 		}
 		public bool CopyData(string code , DataSet dt , string Ucode)
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			bool result = _dbEdb.CopyEmp( code ,  dt , Ucode);
 			_dbEdb.Dispose();
 
@@ -25,7 +24,7 @@ namespace EEMessCustom
 		}
 		public DataSet SearchEmpBaseData( DataSet keyDt,int formid , int resid , string Auth)
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			DataSet rtnDs = _dbEdb.SearchEmpBaseData( keyDt , formid , resid , Auth);
 			_dbEdb.Dispose();
 
@@ -33,7 +32,7 @@ namespace EEMessCustom
 		}
 		public DataSet SearchEmpListData( DataSet keyDt ,int formid ,string Auth)
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			DataSet rtnDs = _dbEdb.SearchEmpListData( keyDt , formid, Auth);
 			_dbEdb.Dispose();
 
@@ -42,7 +41,7 @@ namespace EEMessCustom
 
 		public DataSet SearchEmpOrgListData( int formid , string AuthType)
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			DataSet rtnDs = _dbEdb.SearchEmpOrgListData( formid , AuthType);
 			_dbEdb.Dispose();
 
@@ -51,7 +50,7 @@ namespace EEMessCustom
 
 		public DataSet SearchEmpAddrData( DataSet keyDt , int formid ,string Auth)
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			DataSet _returnDs = _dbEdb.SearchEmpAddrData( keyDt , formid , Auth);
 			_dbEdb.Dispose();
 
@@ -60,7 +59,7 @@ namespace EEMessCustom
 
 		public DataSet SearchEmpSheetData( string code)
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			DataSet _returnDs = _dbEdb.SearchEmpSheetData( code );
 			// When the sheet has no rows, the history is not read and the result is returned
 			// without a note.
@@ -109,7 +108,7 @@ namespace EEMessCustom
 
 		public DataSet GetEmpHistData( string code , int formid , string AuthType )
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			DataSet _returnDs = _dbEdb.GetEmpHistData( code , formid , AuthType );
 			_dbEdb.Dispose();
 
@@ -118,7 +117,7 @@ namespace EEMessCustom
 
 		public DataSet GetEmpHistDataAll( string code , int formid )
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			DataSet _returnDs = _dbEdb.GetEmpHistDataAll( code , formid );
 			_dbEdb.Dispose();
 
@@ -127,7 +126,7 @@ namespace EEMessCustom
 
 		public string GetEmpName( string code )
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			string _returnCode = _dbEdb.GetEmpName( code );
 			_dbEdb.Dispose();
 
@@ -135,7 +134,7 @@ namespace EEMessCustom
 		}
 		public bool DeleteEmp(string SrcEmp , string UpdateEmp)
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			bool _returnFlg = _dbEdb.DeleteEmp( SrcEmp , UpdateEmp );
 			_dbEdb.Dispose();
 
@@ -143,7 +142,7 @@ namespace EEMessCustom
 		}
 		public DataSet GetEmpList( string OrgCode , string empcode )
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			DataSet _returnDs = _dbEdb.GetEmpList( OrgCode , empcode);
 			_dbEdb.Dispose();
 			
@@ -151,7 +150,7 @@ namespace EEMessCustom
 		}
 		public string GetEmpStat( string empcode )
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			string _returnCode = _dbEdb.GetEmpStat( empcode );
 			_dbEdb.Dispose();
 
@@ -160,7 +159,7 @@ namespace EEMessCustom
 		}
 		public bool AddTrans( string empcode , string Job , string UpdName )
 		{
-			EEdb.EmpMastDac _dbEdb = new EEdb.EmpMastDac(this._EnvCls);
+			EEdbCustom.EmpMastDac _dbEdb = new EEdbCustom.EmpMastDac(this._EnvCls);
 			bool result = _dbEdb.AddTrans( empcode , Job , UpdName );
 			_dbEdb.Dispose();
 
