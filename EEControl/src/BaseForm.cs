@@ -238,7 +238,7 @@ namespace EEControl
             }
             if (this.defCls.Image != "")
             {
-                this.BackgroundImage = (Image)GetBit(defCls.Image);
+                this.BackgroundImage = GetBit(defCls.Image);
             }
             else
             {
@@ -365,7 +365,7 @@ namespace EEControl
             {
                 if (detail.Image != "")
                 {
-                    ctr.BackgroundImage = (Image)GetBit(detail.Image);
+                    ctr.BackgroundImage = GetBit(detail.Image);
                 }
             }
             if (detail.Backcolor != "")
@@ -1076,7 +1076,7 @@ namespace EEControl
             // controls.
             this.EventOk = false;
             EEMess.FormDetailCls detail;
-            for (i = 0; i < (int)this.defCls.TextNum; i++)
+            for (i = 0; i < this.defCls.TextNum; i++)
             {
                 detail = this.defCls[0,i];
                 if (detail.InputRestrict == 1 || detail.InputRestrict == 2 || detail.InputRestrict == 4)
@@ -1090,7 +1090,7 @@ namespace EEControl
                     this.myText[i].Text = "";
                 }
             }
-            for (i = 0; i < (int)this.defCls.ComboBoxNum; i++)
+            for (i = 0; i < this.defCls.ComboBoxNum; i++)
             {
                 detail = this.defCls[1,i];
                 if (this.myCombo[i].Items.Count > 0)
@@ -1100,19 +1100,19 @@ namespace EEControl
                     this.myCombo[i].SelectedIndex = 0;
                 }
             }
-            for (i = 0; i < (int)this.defCls.TimePickerNum; i++)
+            for (i = 0; i < this.defCls.TimePickerNum; i++)
             {
                 detail = this.defCls[8,i];
                 this.myTimePicker[i].Value = null;
             }
-            for (i = 0; i < (int)this.defCls.SpreadNum; i++)
+            for (i = 0; i < this.defCls.SpreadNum; i++)
             {
                 if (this.mySpread[i] != null)
                 {
                     this.mySpread[i].Sheets[0].Rows.Count = 0;
                 }
             }
-            for (i = 0; i < (int)this.defCls.CodeCtlNum; i++)
+            for (i = 0; i < this.defCls.CodeCtlNum; i++)
             {
                 if (myCode[i] != null) {
                     myCode[i].ClearCode();
@@ -1419,7 +1419,7 @@ namespace EEControl
                     myctl.NameLabelText = codeMem.LabelName;
                 }
                 myctl.NameTextHeight = codeMem.DataPosH;
-                myctl.NameTextMaxLength = (int)codeMem.InputCond1;
+                myctl.NameTextMaxLength = codeMem.InputCond1;
                 // For the name text, DataType 1 disables the field. For the code text, DataType 1
                 // makes it editable. The meaning of DataType 1 is reversed between the two.
                 if (codeMem.DataType == 1)
@@ -2107,7 +2107,7 @@ namespace EEControl
                         {
                             // The bounds are narrowed through float before the comparison, so they
                             // keep only about seven significant digits.
-                            if ((decimal)(float)detail.InputCond2 >= valDec)
+                            if ((decimal)detail.InputCond2 >= valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2115,7 +2115,7 @@ namespace EEControl
                         }
                         else if (detail.InputCond1 == 1)
                         {
-                            if ((decimal)(float)detail.InputCond2 > valDec)
+                            if ((decimal)detail.InputCond2 > valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2123,7 +2123,7 @@ namespace EEControl
                         }
                         if (detail.InputCond3 == 0)
                         {
-                            if ((decimal)(float)detail.InputCond4 <= valDec)
+                            if ((decimal)detail.InputCond4 <= valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2131,7 +2131,7 @@ namespace EEControl
                         }
                         else if (detail.InputCond3 == 1)
                         {
-                            if ((decimal)(float)detail.InputCond4 < valDec)
+                            if ((decimal)detail.InputCond4 < valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
