@@ -300,7 +300,6 @@ namespace EEControl
         private Color CreateBackColor(string backcol)
         {
             int r = 0, g = 0, b = 0;
-            Color retcol;
             string[] rgb = backcol.Split(',');
             // Only the first part is checked for the prefix. When it has one, all three parts are
             // parsed as hexadecimal.
@@ -316,8 +315,7 @@ namespace EEControl
                 int.TryParse(rgb[1], out g);
                 int.TryParse(rgb[2], out b);
             }
-            retcol = Color.FromArgb(r, g, b);
-            return retcol;
+            return Color.FromArgb(r, g, b);
         }
 
         /// <summary>
@@ -2302,8 +2300,7 @@ namespace EEControl
                     {
                         DateTime dt = (System.DateTime)this.myTimePicker[i].Value;
                         // Dates are stored as text in a fixed "yyyy-MM-dd HH:mm:ss" form.
-                        string nd = dt.ToString("yyyy-MM-dd HH:mm:ss");
-                        this.DataBuf.Tables[dataName].Rows[0][detail.Id] = nd;
+                        this.DataBuf.Tables[dataName].Rows[0][detail.Id] = dt.ToString("yyyy-MM-dd HH:mm:ss");
                         if (detail.Id == "Validate_Date")
                         {
                             if (System.DateTime.Today.Date <= dt.Date)
@@ -2501,13 +2498,11 @@ namespace EEControl
         public virtual bool SaveExecFunc() 
         {
             int res;
-            bool ret = true;
 
             // The stat from SetData is not used here. The result is only whether the required
             // fields in row 0 are filled.
             this.SetData(out res,0);
-            ret = CheckNeedsData();
-            return ret;
+            return CheckNeedsData();
         }
 
         #region コントロールの検索
