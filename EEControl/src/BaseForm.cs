@@ -338,11 +338,11 @@ namespace EEControl
             }
             // A multi-row text box (type 0) is scaled from its own current height rather than the
             // 26-pixel row. Grids (type 5) keep the size CreateSpreadEach already gave them.
-            if (detail.ObjectType == 0 && detail.DataPosH > 1)
+            if (detail.ObjectType == EEMess.FormDefCls.cTextType && detail.DataPosH > 1)
             {
                 ctr.Size = new System.Drawing.Size((int)(this.cMarginX * detail.DataPosW), (int)(ctr.Height * detail.DataPosH));
             }
-            else if (detail.ObjectType != 5)
+            else if (detail.ObjectType != EEMess.FormDefCls.cSpreadType)
             {
                 ctr.Size = new System.Drawing.Size((int)(this.cMarginX * detail.DataPosW), (int)(this.cMarginY * detail.DataPosH));
             }
@@ -359,7 +359,7 @@ namespace EEControl
 
             // Image controls (type 9) show their picture through Image, so no background image is
             // applied to them.
-            if (detail.ObjectType != 9)
+            if (detail.ObjectType != EEMess.FormDefCls.cImageBox)
             {
                 if (detail.Image != "")
                 {
@@ -392,7 +392,7 @@ namespace EEControl
                 // other kind of control.
                 for (i = 0; i < this.defCls.GroupNum; i++)
                 {
-                    if (detail.Parent_Object == defCls[7,i].Id)
+                    if (detail.Parent_Object == defCls[EEMess.FormDefCls.cGroupType,i].Id)
                     {
                         this.myGroup[i].Controls.Add(ctr);
                         if (labelCtr != null)
@@ -426,21 +426,21 @@ namespace EEControl
             {
                 for (i = 0; i < myGroup.Length; i++)
                 {
-                    AddControlEach(myGroup[i], null, defCls[7,i]);
+                    AddControlEach(myGroup[i], null, defCls[EEMess.FormDefCls.cGroupType,i]);
                 }
             }
             if (defCls.ButtonNum > 0)
             {
                 for (i = 0; i < myButtons.Length; i++)
                 {
-                    AddControlEach(myButtons[i], null, defCls[2, i]);
+                    AddControlEach(myButtons[i], null, defCls[EEMess.FormDefCls.cButtonType, i]);
                 }
             }
             if (defCls.TextNum > 0)
             {
                 for (i = 0; i < myText.Length; i++)
                 {
-                    AddControlEach(myText[i], localLabel[0][i], defCls[0, i]);
+                    AddControlEach(myText[i], localLabel[EEMess.FormDefCls.cTextType][i], defCls[EEMess.FormDefCls.cTextType, i]);
                 }
             }
             if (defCls.CheckButtonNum > 0)
@@ -449,7 +449,7 @@ namespace EEControl
                 {
                     if (myCheck[i] != null)
                     {
-                        AddControlEach(myCheck[i], null, defCls[4, i]);
+                        AddControlEach(myCheck[i], null, defCls[EEMess.FormDefCls.cCheckType, i]);
                     }
                 }
             }
@@ -457,14 +457,14 @@ namespace EEControl
             {
                 for (i = 0; i < myRadio.Length; i++)
                 {
-                    AddControlEach(myRadio[i], null, defCls[3, i]);
+                    AddControlEach(myRadio[i], null, defCls[EEMess.FormDefCls.cRadioType, i]);
                 }
             }
             if (defCls.ComboBoxNum > 0)
             {
                 for (i = 0; i < myCombo.Length; i++)
                 {
-                    AddControlEach(myCombo[i], localLabel[1][i], defCls[1, i]);
+                    AddControlEach(myCombo[i], localLabel[EEMess.FormDefCls.cComboType][i], defCls[EEMess.FormDefCls.cComboType, i]);
                 }
             }
             if (defCls.LabelNum > 0)
@@ -473,7 +473,7 @@ namespace EEControl
                 {
                     if (myLabel[i] != null)
                     {
-                        AddControlEach(myLabel[i], null, defCls[6, i]);
+                        AddControlEach(myLabel[i], null, defCls[EEMess.FormDefCls.cLabelType, i]);
                     }
                 }
             }
@@ -481,28 +481,28 @@ namespace EEControl
             {
                 for (i = 0; i < mySpread.Length; i++)
                 {
-                    AddControlEach(mySpread[i], localLabel[5][i], defCls[5, i]);
+                    AddControlEach(mySpread[i], localLabel[EEMess.FormDefCls.cSpreadType][i], defCls[EEMess.FormDefCls.cSpreadType, i]);
                 }
             }
             if (defCls.TimePickerNum > 0)
             {
                 for (i = 0; i < myTimePicker.Length; i++)
                 {
-                    AddControlEach(myTimePicker[i], localLabel[8][i], defCls[8, i]);
+                    AddControlEach(myTimePicker[i], localLabel[EEMess.FormDefCls.cTimePicker][i], defCls[EEMess.FormDefCls.cTimePicker, i]);
                 }
             }
             if (defCls.ImageNum > 0)
             {
                 for (i = 0; i < myImage.Length; i++)
                 {
-                    AddControlEach(myImage[i], null, defCls[9, i]);
+                    AddControlEach(myImage[i], null, defCls[EEMess.FormDefCls.cImageBox, i]);
                 }
             }
             if (defCls.CodeCtlNum > 0)
             {
                 for (i = 0; i < myCode.Length; i++)
                 {
-                    AddControlEach(myCode[i], null, defCls[10, i]);
+                    AddControlEach(myCode[i], null, defCls[EEMess.FormDefCls.cCodeCtl, i]);
                     // DispInit runs after placement, once the code control has its final size and
                     // parent.
                     myCode[i].DispInit();
@@ -521,7 +521,7 @@ namespace EEControl
             for (i = 0; i < myButtons.Length; i++)
             {
                 myButtons[i] = new Button();
-                detail = this.defCls[2,i];
+                detail = this.defCls[EEMess.FormDefCls.cButtonType,i];
                 myButtons[i].Name = detail.Id;
                 myButtons[i].Text = detail.LabelName;
 
@@ -573,7 +573,7 @@ namespace EEControl
             for (i = 0; i < myImage.Length; i++)
             {
                 myImage[i] = new PictureBox();
-                detail = this.defCls[9, i];
+                detail = this.defCls[EEMess.FormDefCls.cImageBox, i];
                 myImage[i].Name = detail.Id;
                 if (detail.Image != "")
                 {
@@ -587,14 +587,14 @@ namespace EEControl
             int i ;
             _errPoint = "BaseForm.CreateText";
             this.myText = new TextBox[defCls.TextNum];
-            this.localLabel[0] = new Label[defCls.TextNum];
+            this.localLabel[EEMess.FormDefCls.cTextType] = new Label[defCls.TextNum];
             EEMess.FormDetailCls detail;
             for (i = 0; i < myText.Length; i++)
             {
                 myText[i] = new TextBox();
-                detail = this.defCls[0,i];
-                localLabel[0][i] = new Label();
-                localLabel[0][i].Name = "LcalT" + i.ToString();
+                detail = this.defCls[EEMess.FormDefCls.cTextType,i];
+                localLabel[EEMess.FormDefCls.cTextType][i] = new Label();
+                localLabel[EEMess.FormDefCls.cTextType][i].Name = "LcalT" + i.ToString();
                 myText[i].Name = detail.Id;
 
                 // For text and non-numeric restrictions, InputCond1 is the maximum number of
@@ -664,7 +664,7 @@ namespace EEControl
             for (i = 0; i < myCheck.Length; i++)
             {
                 this.myCheck[i] = new CheckBox();
-                detail = this.defCls[4,i];
+                detail = this.defCls[EEMess.FormDefCls.cCheckType,i];
                 myCheck[i].Name = detail.Id;
                 myCheck[i].Text = detail.LabelName;
                 myCheck[i].TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -689,7 +689,7 @@ namespace EEControl
             for (i = 0; i < myGroup.Length; i++)
             {
                 myGroup[i] = new GroupBox();
-                detail = this.defCls[7,i];
+                detail = this.defCls[EEMess.FormDefCls.cGroupType,i];
                 myGroup[i].Name = detail.Id;
                 myGroup[i].Text = detail.LabelName;
                 if (detail.DataType == 0) 
@@ -705,13 +705,13 @@ namespace EEControl
             int i;
             _errPoint = "BaseForm.CreateTimePicker";
             this.myTimePicker = new NullableDateTimePicker[defCls.TimePickerNum];
-            this.localLabel[8] = new Label[defCls.TimePickerNum];
+            this.localLabel[EEMess.FormDefCls.cTimePicker] = new Label[defCls.TimePickerNum];
             EEMess.FormDetailCls detail;
             for (i = 0; i < myTimePicker.Length; i++)
             {
-                detail = this.defCls[8,i];
-                localLabel[8][i] = new Label();
-                localLabel[8][i].Name = "LcalCC" + i.ToString();
+                detail = this.defCls[EEMess.FormDefCls.cTimePicker,i];
+                localLabel[EEMess.FormDefCls.cTimePicker][i] = new Label();
+                localLabel[EEMess.FormDefCls.cTimePicker][i].Name = "LcalCC" + i.ToString();
                 myTimePicker[i] = new NullableDateTimePicker();
                 this.myTimePicker[i].NullValue = "";
                 myTimePicker[i].Name = detail.Id;
@@ -734,7 +734,7 @@ namespace EEControl
             EEMess.FormDetailCls detail;
             for (i = 0; i < myRadio.Length; i++)
             {
-                detail = this.defCls[3,i];
+                detail = this.defCls[EEMess.FormDefCls.cRadioType,i];
                 myRadio[i] = new RadioButton();
                 this.myRadio[i].Name = detail.Id;
                 this.myRadio[i].Text = detail.LabelName;
@@ -758,12 +758,12 @@ namespace EEControl
             int i ;
             _errPoint = "BaseForm.CreateComboBox";
             this.myCombo = new ComboBox[defCls.ComboBoxNum];
-            this.localLabel[1] = new Label[defCls.ComboBoxNum];
+            this.localLabel[EEMess.FormDefCls.cComboType] = new Label[defCls.ComboBoxNum];
             EEMess.FormDetailCls detail;
             for (i = 0; i < myCombo.Length; i++)
             {
                 myCombo[i] = new ComboBox();
-                detail = this.defCls[1,i];
+                detail = this.defCls[EEMess.FormDefCls.cComboType,i];
                 // A combo with SaveFlg 7 that is display-only is still created and placed, but
                 // gets no name, label, list or handler. Its label slot stays null, which
                 // AddControlEach accepts.
@@ -771,8 +771,8 @@ namespace EEControl
                 {
                     continue;
                 }
-                localLabel[1][i] = new Label();
-                localLabel[1][i].Name = "LcalC" + i.ToString();
+                localLabel[EEMess.FormDefCls.cComboType][i] = new Label();
+                localLabel[EEMess.FormDefCls.cComboType][i].Name = "LcalC" + i.ToString();
                 myCombo[i].Name = detail.Id;
                 if (detail.DataType == 0)
                 {
@@ -799,14 +799,14 @@ namespace EEControl
         }
         public void SetComblist(int idx)
         {
-            DataTable dt = this.defCls.GetSelData(defCls[1,idx].Id);
+            DataTable dt = this.defCls.GetSelData(defCls[EEMess.FormDefCls.cComboType,idx].Id);
             //　ソース
             if (dt != null)
             {
                 this.myCombo[idx].DataSource = dt;
                 // With InputCond3 1, a blank entry with code "0" is inserted at the top of the
                 // bound table. Index 0 then means "nothing chosen", and ClearData selects it.
-                if (defCls[1,idx].InputCond3 == 1)
+                if (defCls[EEMess.FormDefCls.cComboType,idx].InputCond3 == 1)
                 {
                     DataRow r = dt.NewRow();
                     r["Code"] = "0";
@@ -826,7 +826,7 @@ namespace EEControl
             for (i = 0; i < myLabel.Length; i++)
             {
                 myLabel[i] = new Label();
-                detail = this.defCls[6,i];
+                detail = this.defCls[EEMess.FormDefCls.cLabelType,i];
                 myLabel[i].Name = detail.Id;
                 myLabel[i].Text = detail.LabelName;
                 myLabel[i].TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -837,7 +837,7 @@ namespace EEControl
         public void CreateSpreadEach(int i)
         {
             int j;
-            EEMess.FormDetailCls detail = this.defCls[5,i];
+            EEMess.FormDetailCls detail = this.defCls[EEMess.FormDefCls.cSpreadType,i];
 
             mySpread[i].Name = detail.Id;
 
@@ -866,11 +866,11 @@ namespace EEControl
                     if (this.SpreadMem[i][j].DataPosW != 0)
                     {
                         EEMess.FormDetailCls detCls = this.SpreadMem[i][j];
-                        if (detCls.ObjectType == 1)
+                        if (detCls.ObjectType == EEMess.FormDefCls.cComboType)
                         {
                             this.AddSpreadComboBox(this.mySpread[i], detCls, i);
                         }
-                        else if (detCls.ObjectType == 0)
+                        else if (detCls.ObjectType == EEMess.FormDefCls.cTextType)
                         {
                             if (detCls.InputRestrict == 1 || detCls.InputRestrict == 2)
                             {
@@ -885,15 +885,15 @@ namespace EEControl
                                 this.AddTextAll(this.mySpread[i], detCls, i);
                             }
                         }
-                        else if (detCls.ObjectType == 2)
+                        else if (detCls.ObjectType == EEMess.FormDefCls.cButtonType)
                         {
                             this.AddBtn(this.mySpread[i], detCls, i);
                         }
-                        else if (detCls.ObjectType == 8)
+                        else if (detCls.ObjectType == EEMess.FormDefCls.cTimePicker)
                         {
                             this.AddTextDate(this.mySpread[i], detCls, i);
                         }
-                        else if (detCls.ObjectType == 4)
+                        else if (detCls.ObjectType == EEMess.FormDefCls.cCheckType)
                         {
                             this.AddCheck(this.mySpread[i], detCls, i);
                         }
@@ -972,7 +972,7 @@ namespace EEControl
             this.ClearData();
             for (i = 0; i < this.defCls.TextNum; i++)
             {
-                detail = this.defCls[0,i];
+                detail = this.defCls[EEMess.FormDefCls.cTextType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.DataBuf.Tables[this.DataBufName].Columns.Contains(detail.Id))
@@ -989,7 +989,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.ComboBoxNum; i++)
             {
-                detail = this.defCls[1,i];
+                detail = this.defCls[EEMess.FormDefCls.cComboType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     // SaveFlg 7 entries write the value as text into the combo named by their
@@ -1030,7 +1030,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.TimePickerNum; i++)
             {
-                detail = this.defCls[8,i];
+                detail = this.defCls[EEMess.FormDefCls.cTimePicker,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.DataBuf.Tables[this.DataBufName].Columns.Contains(detail.Id))
@@ -1058,7 +1058,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.SpreadNum; i++)
             {
-                if (this.defCls[5,i].InputRestrict == 0)
+                if (this.defCls[EEMess.FormDefCls.cSpreadType,i].InputRestrict == 0)
                 {
                     // Grid i is filled from the table named "Data" plus its 1-based number, so
                     // grid 0 uses "Data1".
@@ -1076,7 +1076,7 @@ namespace EEControl
             EEMess.FormDetailCls detail;
             for (i = 0; i < this.defCls.TextNum; i++)
             {
-                detail = this.defCls[0,i];
+                detail = this.defCls[EEMess.FormDefCls.cTextType,i];
                 if (detail.InputRestrict == 1 || detail.InputRestrict == 2 || detail.InputRestrict == 4)
                 {
                     // Numeric fields, restrictions 1, 2 and 4, reset to "0". All other text fields
@@ -1090,7 +1090,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.ComboBoxNum; i++)
             {
-                detail = this.defCls[1,i];
+                detail = this.defCls[EEMess.FormDefCls.cComboType,i];
                 if (this.myCombo[i].Items.Count > 0)
                 {
                     // The first list entry is selected, which is the blank entry when InputCond3 1
@@ -1100,7 +1100,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.TimePickerNum; i++)
             {
-                detail = this.defCls[8,i];
+                detail = this.defCls[EEMess.FormDefCls.cTimePicker,i];
                 this.myTimePicker[i].Value = null;
             }
             for (i = 0; i < this.defCls.SpreadNum; i++)
@@ -1251,7 +1251,7 @@ namespace EEControl
                     {
                         // Check boxes and radio buttons start as false. Every other saved field
                         // starts as DBNull, except the one ObjectID with its fixed default.
-                        if (defCls[i].ObjectType == 4 || defCls[i].ObjectType == 3)
+                        if (defCls[i].ObjectType == EEMess.FormDefCls.cCheckType || defCls[i].ObjectType == EEMess.FormDefCls.cRadioType)
                         {
                             this.DataBuf.Tables[name].Rows[0][detail.Id] = false;
                         }
@@ -1295,7 +1295,7 @@ namespace EEControl
         {
             _errPoint = "BaseForm.CreateSpread";
             this.mySpread = new FarPoint.Win.Spread.FpSpread[defCls.SpreadNum];
-            this.localLabel[5] = new Label[defCls.SpreadNum];
+            this.localLabel[EEMess.FormDefCls.cSpreadType] = new Label[defCls.SpreadNum];
             this.SpreadMem = new EEMess.FormDefCls[defCls.SpreadNum];
 
             EEMess.FormDetailCls detail;
@@ -1304,13 +1304,13 @@ namespace EEControl
             for (i = 0; i < this.mySpread.Length; i++) 
             {
                 mySpread[i] = new FarPoint.Win.Spread.FpSpread();
-                detail = this.defCls[5,i];
+                detail = this.defCls[EEMess.FormDefCls.cSpreadType,i];
                 fp = new FarPoint.Win.Spread.SheetView();
                 mySpread[i].Sheets.Add(fp);
                 if (detail.LabelName != "")
                 {
-                    this.localLabel[5][i] = new Label();
-                    this.localLabel[5][i].Name = "LcalG" + i.ToString();
+                    this.localLabel[EEMess.FormDefCls.cSpreadType][i] = new Label();
+                    this.localLabel[EEMess.FormDefCls.cSpreadType][i].Name = "LcalG" + i.ToString();
                 }
                 // Only grids with InputRestrict 0 load a second screen definition, whose Id comes
                 // from InputCond3, to describe their columns. Other grids leave their SpreadMem
@@ -1338,7 +1338,7 @@ namespace EEControl
                 myCode[i] = new CodeControl();
                 myCode[i].Visible = true;
                 myCode[i].envCls = this.envCls;
-                detail = this.defCls[10,i];
+                detail = this.defCls[EEMess.FormDefCls.cCodeCtl,i];
                 myCode[i].Name = detail.Id;
                 myCode[i].CmbSource = this.defCls.GetSelData(detail.Id);
                 EEMess.FormDetailCls codeMem;
@@ -1685,9 +1685,9 @@ namespace EEControl
             {
                 for (int i = 0; i < defCls.ButtonNum; i++)
                 {
-                    if (aCtrl.Name == defCls[2,i].Id && defCls[2,i].InputRestrict != 0)
+                    if (aCtrl.Name == defCls[EEMess.FormDefCls.cButtonType,i].Id && defCls[EEMess.FormDefCls.cButtonType,i].InputRestrict != 0)
                     {
-                        if (defCls[2,i].InputCond1 == 0)
+                        if (defCls[EEMess.FormDefCls.cButtonType,i].InputCond1 == 0)
                         { // 画面遷移の場合 
                             // An InputCond1 of 0 means "move to screen InputRestrict". A button
                             // with InputRestrict 0 is ignored here. The nonzero nextPanelNo set
@@ -1695,7 +1695,7 @@ namespace EEControl
                             // time.
                             if (ConfMovePanel()) // Save処理が必要な場合
                             {
-                                this.nextPanelNo = defCls[2, i].InputRestrict;
+                                this.nextPanelNo = defCls[EEMess.FormDefCls.cButtonType, i].InputRestrict;
                                 this.Close();
                             }
                         }
@@ -1939,7 +1939,7 @@ namespace EEControl
 
         public bool CheckEach(int i) {
             int k;
-            if (this.defCls[i].ObjectType == 0)
+            if (this.defCls[i].ObjectType == EEMess.FormDefCls.cTextType)
             {
                 k = this.SearchIndexTxt(this.defCls[i].Id);
                 if (k >= 0)
@@ -1947,7 +1947,7 @@ namespace EEControl
                     return this.CheckEachTxt(k);
                 }
             }
-            else if (this.defCls[i].ObjectType == 8)
+            else if (this.defCls[i].ObjectType == EEMess.FormDefCls.cTimePicker)
             {//inputdatetimer
                 k = this.SearchIndexPicker(this.defCls[i].Id);
                 if (k >= 0)
@@ -1955,7 +1955,7 @@ namespace EEControl
                     return this.CheckEachTime(k);
                 }
             }
-            else if (this.defCls[i].ObjectType == 1)
+            else if (this.defCls[i].ObjectType == EEMess.FormDefCls.cComboType)
             {//inputcomboa
                 if (this.defCls[i].InputNess == 1)
                 {
@@ -1977,7 +1977,7 @@ namespace EEControl
             {
                 return true;
             }
-            return this.CheckEachTime(this.defCls[8, i], this.myTimePicker[i].Value);
+            return this.CheckEachTime(this.defCls[EEMess.FormDefCls.cTimePicker, i], this.myTimePicker[i].Value);
         }
         public bool CheckEachTxt(int i)
         {
@@ -1985,7 +1985,7 @@ namespace EEControl
             {
                 return true;
             }
-            return this.CheckEachTxt(this.defCls[0, i], this.myText[i].Text);
+            return this.CheckEachTxt(this.defCls[EEMess.FormDefCls.cTextType, i], this.myText[i].Text);
         }
 
         /// <summary>
@@ -2238,7 +2238,7 @@ namespace EEControl
                 DataBuf.Tables[dataName].Rows.Add();
             for (i = 0; i < this.defCls.TextNum; i++)
             {
-                detail = this.defCls[0,i];
+                detail = this.defCls[EEMess.FormDefCls.cTextType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.myText[i].Text != "")
@@ -2254,7 +2254,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.ComboBoxNum; i++)
             {
-                detail = this.defCls[1,i];
+                detail = this.defCls[EEMess.FormDefCls.cComboType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     // A SaveFlg 7 entry copies the text of the combo named by its ObjectID, not
@@ -2289,7 +2289,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.TimePickerNum; i++)
             {
-                detail = this.defCls[8,i];
+                detail = this.defCls[EEMess.FormDefCls.cTimePicker,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.myTimePicker[i].Value == null)
@@ -2320,7 +2320,7 @@ namespace EEControl
                     break;
                 }
 
-                if (this.defCls[5,i].SaveFlg != 0 && this.defCls[5,i].ParentControl.Length <= 0)
+                if (this.defCls[EEMess.FormDefCls.cSpreadType,i].SaveFlg != 0 && this.defCls[EEMess.FormDefCls.cSpreadType,i].ParentControl.Length <= 0)
                 {
                     if (this.DataBuf.Tables["Data" + (i + 1).ToString()] != null)
                     {
@@ -2356,7 +2356,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.CheckButtonNum; i++)
             {
-                detail = this.defCls[4,i];
+                detail = this.defCls[EEMess.FormDefCls.cCheckType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.myCheck[i].Checked)
@@ -2371,7 +2371,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.CodeCtlNum; i++)
             {
-                detail = this.defCls[10,i];
+                detail = this.defCls[EEMess.FormDefCls.cCodeCtl,i];
                 if (detail.ParentControl.Length == 0)
                 {
                     for (j = 0; j < this.defCls.ObjNum; j++)
