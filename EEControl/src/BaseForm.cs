@@ -1579,26 +1579,26 @@ namespace EEControl
         {
             //  FarPoint.Win.Spread.CellType.TextCellType すべて
             FarPoint.Win.Spread.NamedStyle namedStyle2 = new FarPoint.Win.Spread.NamedStyle(detail.Id);
-            FarPoint.Win.Spread.CellType.TextCellType r2 = new FarPoint.Win.Spread.CellType.TextCellType();
+            FarPoint.Win.Spread.CellType.TextCellType textCell = new FarPoint.Win.Spread.CellType.TextCellType();
             if (detail.DataType == 0)
             {
-                r2.ReadOnly = true;
+                textCell.ReadOnly = true;
             }
             else
             {
-                r2.ReadOnly = false;
+                textCell.ReadOnly = false;
             }
 
             if (detail.Image != "")
             {
-                r2.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
+                textCell.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
             }
             else
             {
-                r2.BackgroundImage = null;
+                textCell.BackgroundImage = null;
             }
 
-            namedStyle2.CellType = r2;
+            namedStyle2.CellType = textCell;
             spobj.NamedStyles.Add(namedStyle2);
         }
         //  FarPoint.Win.Spread.CellType.NumberCellType 数値
@@ -1631,27 +1631,27 @@ namespace EEControl
         private void AddTextAsc(FarPoint.Win.Spread.FpSpread spobj, EEMess.FormDetailCls detail, int SpreadIdx)
         {
             FarPoint.Win.Spread.NamedStyle namedStyle2 = new FarPoint.Win.Spread.NamedStyle(detail.Id);
-            FarPoint.Win.Spread.CellType.TextCellType r2 = new FarPoint.Win.Spread.CellType.TextCellType();
-            r2.CharacterSet = FarPoint.Win.Spread.CellType.CharacterSet.AllASCII;
+            FarPoint.Win.Spread.CellType.TextCellType textCell = new FarPoint.Win.Spread.CellType.TextCellType();
+            textCell.CharacterSet = FarPoint.Win.Spread.CellType.CharacterSet.AllASCII;
             if (detail.DataType == 0)
             {
-                r2.ReadOnly = true;
+                textCell.ReadOnly = true;
             }
             else
             {
-                r2.ReadOnly = false;
+                textCell.ReadOnly = false;
             }
 
             if (detail.Image != "")
             {
-                r2.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
+                textCell.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
             }
             else
             {
-                r2.BackgroundImage = null;
+                textCell.BackgroundImage = null;
             }
 
-            namedStyle2.CellType = r2;
+            namedStyle2.CellType = textCell;
             spobj.NamedStyles.Add(namedStyle2);
         }
         // スプレッドボタンの追加
