@@ -324,7 +324,7 @@ namespace EEControl
         public void AddControlEach(Control ctr, Control labelCtr, EEMess.FormDetailCls detail)
         {
             int i;
-            bool aFlg = false;
+            bool added = false;
             Label lbl = (Label)labelCtr;
             if (labelCtr != null)
             {
@@ -379,7 +379,7 @@ namespace EEControl
             // Groups are matched on Id against the untrimmed Parent_Object value.
             if (detail.Parent_Object.Trim() == "")
             { //親なし コントロールに追加
-                aFlg = true;
+                added = true;
                 this.Controls.Add(ctr);
                 if (labelCtr != null)
                 {
@@ -399,7 +399,7 @@ namespace EEControl
                         {
                             this.myGroup[i].Controls.Add(labelCtr);
                         }
-                        aFlg = true;
+                        added = true;
                         break;
                     }
                 }
@@ -407,7 +407,7 @@ namespace EEControl
 
             // When no group matches the parent name, the control is left off the form and only
             // this message is shown.
-            if (!aFlg) {
+            if (!added) {
                 System.Windows.Forms.MessageBox.Show("コントロールへの追加に失敗しました。");
             }
         }
