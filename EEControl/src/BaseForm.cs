@@ -996,9 +996,9 @@ namespace EEControl
                     // ObjectID.
                     if (detail.SaveFlg == 7)
                     {
-                        int z = SearchIndexCmb(detail.ObjectID);
-                        if (z >= 0) {
-                            this.myCombo[z].Text = this.DataBuf.Tables[this.DataBufName].Rows[0][detail.Id].ToString();
+                        int cmbIdx = SearchIndexCmb(detail.ObjectID);
+                        if (cmbIdx >= 0) {
+                            this.myCombo[cmbIdx].Text = this.DataBuf.Tables[this.DataBufName].Rows[0][detail.Id].ToString();
                         }
                         continue;
                     }
@@ -2261,9 +2261,9 @@ namespace EEControl
                     // the text of its own combo.
                     if (detail.SaveFlg == 7)
                     {
-                        int z = SearchIndexCmb(detail.ObjectID);
-                        if (z >= 0) {
-                            this.DataBuf.Tables[dataName].Rows[0][detail.Id] = myCombo[z].Text;
+                        int cmbIdx = SearchIndexCmb(detail.ObjectID);
+                        if (cmbIdx >= 0) {
+                            this.DataBuf.Tables[dataName].Rows[0][detail.Id] = myCombo[cmbIdx].Text;
                         }
                         continue;
                     }
