@@ -238,7 +238,7 @@ namespace EEControl
             }
             if (this.defCls.Image != "")
             {
-                this.BackgroundImage = (Image)GetBit(defCls.Image);
+                this.BackgroundImage = GetBit(defCls.Image);
             }
             else
             {
@@ -300,7 +300,6 @@ namespace EEControl
         private Color CreateBackColor(string backcol)
         {
             int r = 0, g = 0, b = 0;
-            Color retcol;
             string[] rgb = backcol.Split(',');
             // Only the first part is checked for the prefix. When it has one, all three parts are
             // parsed as hexadecimal.
@@ -316,8 +315,7 @@ namespace EEControl
                 int.TryParse(rgb[1], out g);
                 int.TryParse(rgb[2], out b);
             }
-            retcol = Color.FromArgb(r, g, b);
-            return retcol;
+            return Color.FromArgb(r, g, b);
         }
 
         /// <summary>
@@ -326,7 +324,7 @@ namespace EEControl
         public void AddControlEach(Control ctr, Control labelCtr, EEMess.FormDetailCls detail)
         {
             int i;
-            bool aFlg = false;
+            bool added = false;
             Label lbl = (Label)labelCtr;
             if (labelCtr != null)
             {
@@ -340,11 +338,11 @@ namespace EEControl
             }
             // A multi-row text box (type 0) is scaled from its own current height rather than the
             // 26-pixel row. Grids (type 5) keep the size CreateSpreadEach already gave them.
-            if (detail.ObjectType == 0 && detail.DataPosH > 1)
+            if (detail.ObjectType == EEMess.FormDefCls.cTextType && detail.DataPosH > 1)
             {
                 ctr.Size = new System.Drawing.Size((int)(this.cMarginX * detail.DataPosW), (int)(ctr.Height * detail.DataPosH));
             }
-            else if (detail.ObjectType != 5)
+            else if (detail.ObjectType != EEMess.FormDefCls.cSpreadType)
             {
                 ctr.Size = new System.Drawing.Size((int)(this.cMarginX * detail.DataPosW), (int)(this.cMarginY * detail.DataPosH));
             }
@@ -361,11 +359,11 @@ namespace EEControl
 
             // Image controls (type 9) show their picture through Image, so no background image is
             // applied to them.
-            if (detail.ObjectType != 9)
+            if (detail.ObjectType != EEMess.FormDefCls.cImageBox)
             {
                 if (detail.Image != "")
                 {
-                    ctr.BackgroundImage = (Image)GetBit(detail.Image);
+                    ctr.BackgroundImage = GetBit(detail.Image);
                 }
             }
             if (detail.Backcolor != "")
@@ -381,7 +379,7 @@ namespace EEControl
             // Groups are matched on Id against the untrimmed Parent_Object value.
             if (detail.Parent_Object.Trim() == "")
             { //親なし コントロールに追加
-                aFlg = true;
+                added = true;
                 this.Controls.Add(ctr);
                 if (labelCtr != null)
                 {
@@ -394,14 +392,14 @@ namespace EEControl
                 // other kind of control.
                 for (i = 0; i < this.defCls.GroupNum; i++)
                 {
-                    if (detail.Parent_Object == defCls[7,i].Id)
+                    if (detail.Parent_Object == defCls[EEMess.FormDefCls.cGroupType,i].Id)
                     {
                         this.myGroup[i].Controls.Add(ctr);
                         if (labelCtr != null)
                         {
                             this.myGroup[i].Controls.Add(labelCtr);
                         }
-                        aFlg = true;
+                        added = true;
                         break;
                     }
                 }
@@ -409,7 +407,7 @@ namespace EEControl
 
             // When no group matches the parent name, the control is left off the form and only
             // this message is shown.
-            if (!aFlg) {
+            if (!added) {
                 System.Windows.Forms.MessageBox.Show("コントロールへの追加に失敗しました。");
             }
         }
@@ -428,21 +426,21 @@ namespace EEControl
             {
                 for (i = 0; i < myGroup.Length; i++)
                 {
-                    AddControlEach(myGroup[i], null, defCls[7,i]);
+                    AddControlEach(myGroup[i], null, defCls[EEMess.FormDefCls.cGroupType,i]);
                 }
             }
             if (defCls.ButtonNum > 0)
             {
                 for (i = 0; i < myButtons.Length; i++)
                 {
-                    AddControlEach(myButtons[i], null, defCls[2, i]);
+                    AddControlEach(myButtons[i], null, defCls[EEMess.FormDefCls.cButtonType, i]);
                 }
             }
             if (defCls.TextNum > 0)
             {
                 for (i = 0; i < myText.Length; i++)
                 {
-                    AddControlEach(myText[i], localLabel[0][i], defCls[0, i]);
+                    AddControlEach(myText[i], localLabel[EEMess.FormDefCls.cTextType][i], defCls[EEMess.FormDefCls.cTextType, i]);
                 }
             }
             if (defCls.CheckButtonNum > 0)
@@ -451,7 +449,7 @@ namespace EEControl
                 {
                     if (myCheck[i] != null)
                     {
-                        AddControlEach(myCheck[i], null, defCls[4, i]);
+                        AddControlEach(myCheck[i], null, defCls[EEMess.FormDefCls.cCheckType, i]);
                     }
                 }
             }
@@ -459,14 +457,14 @@ namespace EEControl
             {
                 for (i = 0; i < myRadio.Length; i++)
                 {
-                    AddControlEach(myRadio[i], null, defCls[3, i]);
+                    AddControlEach(myRadio[i], null, defCls[EEMess.FormDefCls.cRadioType, i]);
                 }
             }
             if (defCls.ComboBoxNum > 0)
             {
                 for (i = 0; i < myCombo.Length; i++)
                 {
-                    AddControlEach(myCombo[i], localLabel[1][i], defCls[1, i]);
+                    AddControlEach(myCombo[i], localLabel[EEMess.FormDefCls.cComboType][i], defCls[EEMess.FormDefCls.cComboType, i]);
                 }
             }
             if (defCls.LabelNum > 0)
@@ -475,7 +473,7 @@ namespace EEControl
                 {
                     if (myLabel[i] != null)
                     {
-                        AddControlEach(myLabel[i], null, defCls[6, i]);
+                        AddControlEach(myLabel[i], null, defCls[EEMess.FormDefCls.cLabelType, i]);
                     }
                 }
             }
@@ -483,28 +481,28 @@ namespace EEControl
             {
                 for (i = 0; i < mySpread.Length; i++)
                 {
-                    AddControlEach(mySpread[i], localLabel[5][i], defCls[5, i]);
+                    AddControlEach(mySpread[i], localLabel[EEMess.FormDefCls.cSpreadType][i], defCls[EEMess.FormDefCls.cSpreadType, i]);
                 }
             }
             if (defCls.TimePickerNum > 0)
             {
                 for (i = 0; i < myTimePicker.Length; i++)
                 {
-                    AddControlEach(myTimePicker[i], localLabel[8][i], defCls[8, i]);
+                    AddControlEach(myTimePicker[i], localLabel[EEMess.FormDefCls.cTimePicker][i], defCls[EEMess.FormDefCls.cTimePicker, i]);
                 }
             }
             if (defCls.ImageNum > 0)
             {
                 for (i = 0; i < myImage.Length; i++)
                 {
-                    AddControlEach(myImage[i], null, defCls[9, i]);
+                    AddControlEach(myImage[i], null, defCls[EEMess.FormDefCls.cImageBox, i]);
                 }
             }
             if (defCls.CodeCtlNum > 0)
             {
                 for (i = 0; i < myCode.Length; i++)
                 {
-                    AddControlEach(myCode[i], null, defCls[10, i]);
+                    AddControlEach(myCode[i], null, defCls[EEMess.FormDefCls.cCodeCtl, i]);
                     // DispInit runs after placement, once the code control has its final size and
                     // parent.
                     myCode[i].DispInit();
@@ -523,7 +521,7 @@ namespace EEControl
             for (i = 0; i < myButtons.Length; i++)
             {
                 myButtons[i] = new Button();
-                detail = this.defCls[2,i];
+                detail = this.defCls[EEMess.FormDefCls.cButtonType,i];
                 myButtons[i].Name = detail.Id;
                 myButtons[i].Text = detail.LabelName;
 
@@ -575,7 +573,7 @@ namespace EEControl
             for (i = 0; i < myImage.Length; i++)
             {
                 myImage[i] = new PictureBox();
-                detail = this.defCls[9, i];
+                detail = this.defCls[EEMess.FormDefCls.cImageBox, i];
                 myImage[i].Name = detail.Id;
                 if (detail.Image != "")
                 {
@@ -589,14 +587,14 @@ namespace EEControl
             int i ;
             _errPoint = "BaseForm.CreateText";
             this.myText = new TextBox[defCls.TextNum];
-            this.localLabel[0] = new Label[defCls.TextNum];
+            this.localLabel[EEMess.FormDefCls.cTextType] = new Label[defCls.TextNum];
             EEMess.FormDetailCls detail;
             for (i = 0; i < myText.Length; i++)
             {
                 myText[i] = new TextBox();
-                detail = this.defCls[0,i];
-                localLabel[0][i] = new Label();
-                localLabel[0][i].Name = "LcalT" + i.ToString();
+                detail = this.defCls[EEMess.FormDefCls.cTextType,i];
+                localLabel[EEMess.FormDefCls.cTextType][i] = new Label();
+                localLabel[EEMess.FormDefCls.cTextType][i].Name = "LcalT" + i.ToString();
                 myText[i].Name = detail.Id;
 
                 // For text and non-numeric restrictions, InputCond1 is the maximum number of
@@ -666,7 +664,7 @@ namespace EEControl
             for (i = 0; i < myCheck.Length; i++)
             {
                 this.myCheck[i] = new CheckBox();
-                detail = this.defCls[4,i];
+                detail = this.defCls[EEMess.FormDefCls.cCheckType,i];
                 myCheck[i].Name = detail.Id;
                 myCheck[i].Text = detail.LabelName;
                 myCheck[i].TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -691,7 +689,7 @@ namespace EEControl
             for (i = 0; i < myGroup.Length; i++)
             {
                 myGroup[i] = new GroupBox();
-                detail = this.defCls[7,i];
+                detail = this.defCls[EEMess.FormDefCls.cGroupType,i];
                 myGroup[i].Name = detail.Id;
                 myGroup[i].Text = detail.LabelName;
                 if (detail.DataType == 0) 
@@ -707,13 +705,13 @@ namespace EEControl
             int i;
             _errPoint = "BaseForm.CreateTimePicker";
             this.myTimePicker = new NullableDateTimePicker[defCls.TimePickerNum];
-            this.localLabel[8] = new Label[defCls.TimePickerNum];
+            this.localLabel[EEMess.FormDefCls.cTimePicker] = new Label[defCls.TimePickerNum];
             EEMess.FormDetailCls detail;
             for (i = 0; i < myTimePicker.Length; i++)
             {
-                detail = this.defCls[8,i];
-                localLabel[8][i] = new Label();
-                localLabel[8][i].Name = "LcalCC" + i.ToString();
+                detail = this.defCls[EEMess.FormDefCls.cTimePicker,i];
+                localLabel[EEMess.FormDefCls.cTimePicker][i] = new Label();
+                localLabel[EEMess.FormDefCls.cTimePicker][i].Name = "LcalCC" + i.ToString();
                 myTimePicker[i] = new NullableDateTimePicker();
                 this.myTimePicker[i].NullValue = "";
                 myTimePicker[i].Name = detail.Id;
@@ -736,7 +734,7 @@ namespace EEControl
             EEMess.FormDetailCls detail;
             for (i = 0; i < myRadio.Length; i++)
             {
-                detail = this.defCls[3,i];
+                detail = this.defCls[EEMess.FormDefCls.cRadioType,i];
                 myRadio[i] = new RadioButton();
                 this.myRadio[i].Name = detail.Id;
                 this.myRadio[i].Text = detail.LabelName;
@@ -760,12 +758,12 @@ namespace EEControl
             int i ;
             _errPoint = "BaseForm.CreateComboBox";
             this.myCombo = new ComboBox[defCls.ComboBoxNum];
-            this.localLabel[1] = new Label[defCls.ComboBoxNum];
+            this.localLabel[EEMess.FormDefCls.cComboType] = new Label[defCls.ComboBoxNum];
             EEMess.FormDetailCls detail;
             for (i = 0; i < myCombo.Length; i++)
             {
                 myCombo[i] = new ComboBox();
-                detail = this.defCls[1,i];
+                detail = this.defCls[EEMess.FormDefCls.cComboType,i];
                 // A combo with SaveFlg 7 that is display-only is still created and placed, but
                 // gets no name, label, list or handler. Its label slot stays null, which
                 // AddControlEach accepts.
@@ -773,8 +771,8 @@ namespace EEControl
                 {
                     continue;
                 }
-                localLabel[1][i] = new Label();
-                localLabel[1][i].Name = "LcalC" + i.ToString();
+                localLabel[EEMess.FormDefCls.cComboType][i] = new Label();
+                localLabel[EEMess.FormDefCls.cComboType][i].Name = "LcalC" + i.ToString();
                 myCombo[i].Name = detail.Id;
                 if (detail.DataType == 0)
                 {
@@ -801,14 +799,14 @@ namespace EEControl
         }
         public void SetComblist(int idx)
         {
-            DataTable dt = this.defCls.GetSelData(defCls[1,idx].Id);
+            DataTable dt = this.defCls.GetSelData(defCls[EEMess.FormDefCls.cComboType,idx].Id);
             //　ソース
             if (dt != null)
             {
                 this.myCombo[idx].DataSource = dt;
                 // With InputCond3 1, a blank entry with code "0" is inserted at the top of the
                 // bound table. Index 0 then means "nothing chosen", and ClearData selects it.
-                if (defCls[1,idx].InputCond3 == 1)
+                if (defCls[EEMess.FormDefCls.cComboType,idx].InputCond3 == 1)
                 {
                     DataRow r = dt.NewRow();
                     r["Code"] = "0";
@@ -828,7 +826,7 @@ namespace EEControl
             for (i = 0; i < myLabel.Length; i++)
             {
                 myLabel[i] = new Label();
-                detail = this.defCls[6,i];
+                detail = this.defCls[EEMess.FormDefCls.cLabelType,i];
                 myLabel[i].Name = detail.Id;
                 myLabel[i].Text = detail.LabelName;
                 myLabel[i].TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
@@ -839,7 +837,7 @@ namespace EEControl
         public void CreateSpreadEach(int i)
         {
             int j;
-            EEMess.FormDetailCls detail = this.defCls[5,i];
+            EEMess.FormDetailCls detail = this.defCls[EEMess.FormDefCls.cSpreadType,i];
 
             mySpread[i].Name = detail.Id;
 
@@ -868,11 +866,11 @@ namespace EEControl
                     if (this.SpreadMem[i][j].DataPosW != 0)
                     {
                         EEMess.FormDetailCls detCls = this.SpreadMem[i][j];
-                        if (detCls.ObjectType == 1)
+                        if (detCls.ObjectType == EEMess.FormDefCls.cComboType)
                         {
                             this.AddSpreadComboBox(this.mySpread[i], detCls, i);
                         }
-                        else if (detCls.ObjectType == 0)
+                        else if (detCls.ObjectType == EEMess.FormDefCls.cTextType)
                         {
                             if (detCls.InputRestrict == 1 || detCls.InputRestrict == 2)
                             {
@@ -887,15 +885,15 @@ namespace EEControl
                                 this.AddTextAll(this.mySpread[i], detCls, i);
                             }
                         }
-                        else if (detCls.ObjectType == 2)
+                        else if (detCls.ObjectType == EEMess.FormDefCls.cButtonType)
                         {
                             this.AddBtn(this.mySpread[i], detCls, i);
                         }
-                        else if (detCls.ObjectType == 8)
+                        else if (detCls.ObjectType == EEMess.FormDefCls.cTimePicker)
                         {
                             this.AddTextDate(this.mySpread[i], detCls, i);
                         }
-                        else if (detCls.ObjectType == 4)
+                        else if (detCls.ObjectType == EEMess.FormDefCls.cCheckType)
                         {
                             this.AddCheck(this.mySpread[i], detCls, i);
                         }
@@ -974,7 +972,7 @@ namespace EEControl
             this.ClearData();
             for (i = 0; i < this.defCls.TextNum; i++)
             {
-                detail = this.defCls[0,i];
+                detail = this.defCls[EEMess.FormDefCls.cTextType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.DataBuf.Tables[this.DataBufName].Columns.Contains(detail.Id))
@@ -991,16 +989,16 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.ComboBoxNum; i++)
             {
-                detail = this.defCls[1,i];
+                detail = this.defCls[EEMess.FormDefCls.cComboType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     // SaveFlg 7 entries write the value as text into the combo named by their
                     // ObjectID.
                     if (detail.SaveFlg == 7)
                     {
-                        int z = SearchIndexCmb(detail.ObjectID);
-                        if (z >= 0) {
-                            this.myCombo[z].Text = this.DataBuf.Tables[this.DataBufName].Rows[0][detail.Id].ToString();
+                        int cmbIdx = SearchIndexCmb(detail.ObjectID);
+                        if (cmbIdx >= 0) {
+                            this.myCombo[cmbIdx].Text = this.DataBuf.Tables[this.DataBufName].Rows[0][detail.Id].ToString();
                         }
                         continue;
                     }
@@ -1032,7 +1030,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.TimePickerNum; i++)
             {
-                detail = this.defCls[8,i];
+                detail = this.defCls[EEMess.FormDefCls.cTimePicker,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.DataBuf.Tables[this.DataBufName].Columns.Contains(detail.Id))
@@ -1060,7 +1058,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.SpreadNum; i++)
             {
-                if (this.defCls[5,i].InputRestrict == 0)
+                if (this.defCls[EEMess.FormDefCls.cSpreadType,i].InputRestrict == 0)
                 {
                     // Grid i is filled from the table named "Data" plus its 1-based number, so
                     // grid 0 uses "Data1".
@@ -1076,9 +1074,9 @@ namespace EEControl
             // controls.
             this.EventOk = false;
             EEMess.FormDetailCls detail;
-            for (i = 0; i < (int)this.defCls.TextNum; i++)
+            for (i = 0; i < this.defCls.TextNum; i++)
             {
-                detail = this.defCls[0,i];
+                detail = this.defCls[EEMess.FormDefCls.cTextType,i];
                 if (detail.InputRestrict == 1 || detail.InputRestrict == 2 || detail.InputRestrict == 4)
                 {
                     // Numeric fields, restrictions 1, 2 and 4, reset to "0". All other text fields
@@ -1090,9 +1088,9 @@ namespace EEControl
                     this.myText[i].Text = "";
                 }
             }
-            for (i = 0; i < (int)this.defCls.ComboBoxNum; i++)
+            for (i = 0; i < this.defCls.ComboBoxNum; i++)
             {
-                detail = this.defCls[1,i];
+                detail = this.defCls[EEMess.FormDefCls.cComboType,i];
                 if (this.myCombo[i].Items.Count > 0)
                 {
                     // The first list entry is selected, which is the blank entry when InputCond3 1
@@ -1100,19 +1098,19 @@ namespace EEControl
                     this.myCombo[i].SelectedIndex = 0;
                 }
             }
-            for (i = 0; i < (int)this.defCls.TimePickerNum; i++)
+            for (i = 0; i < this.defCls.TimePickerNum; i++)
             {
-                detail = this.defCls[8,i];
+                detail = this.defCls[EEMess.FormDefCls.cTimePicker,i];
                 this.myTimePicker[i].Value = null;
             }
-            for (i = 0; i < (int)this.defCls.SpreadNum; i++)
+            for (i = 0; i < this.defCls.SpreadNum; i++)
             {
                 if (this.mySpread[i] != null)
                 {
                     this.mySpread[i].Sheets[0].Rows.Count = 0;
                 }
             }
-            for (i = 0; i < (int)this.defCls.CodeCtlNum; i++)
+            for (i = 0; i < this.defCls.CodeCtlNum; i++)
             {
                 if (myCode[i] != null) {
                     myCode[i].ClearCode();
@@ -1253,7 +1251,7 @@ namespace EEControl
                     {
                         // Check boxes and radio buttons start as false. Every other saved field
                         // starts as DBNull, except the one ObjectID with its fixed default.
-                        if (defCls[i].ObjectType == 4 || defCls[i].ObjectType == 3)
+                        if (defCls[i].ObjectType == EEMess.FormDefCls.cCheckType || defCls[i].ObjectType == EEMess.FormDefCls.cRadioType)
                         {
                             this.DataBuf.Tables[name].Rows[0][detail.Id] = false;
                         }
@@ -1297,7 +1295,7 @@ namespace EEControl
         {
             _errPoint = "BaseForm.CreateSpread";
             this.mySpread = new FarPoint.Win.Spread.FpSpread[defCls.SpreadNum];
-            this.localLabel[5] = new Label[defCls.SpreadNum];
+            this.localLabel[EEMess.FormDefCls.cSpreadType] = new Label[defCls.SpreadNum];
             this.SpreadMem = new EEMess.FormDefCls[defCls.SpreadNum];
 
             EEMess.FormDetailCls detail;
@@ -1306,13 +1304,13 @@ namespace EEControl
             for (i = 0; i < this.mySpread.Length; i++) 
             {
                 mySpread[i] = new FarPoint.Win.Spread.FpSpread();
-                detail = this.defCls[5,i];
+                detail = this.defCls[EEMess.FormDefCls.cSpreadType,i];
                 fp = new FarPoint.Win.Spread.SheetView();
                 mySpread[i].Sheets.Add(fp);
                 if (detail.LabelName != "")
                 {
-                    this.localLabel[5][i] = new Label();
-                    this.localLabel[5][i].Name = "LcalG" + i.ToString();
+                    this.localLabel[EEMess.FormDefCls.cSpreadType][i] = new Label();
+                    this.localLabel[EEMess.FormDefCls.cSpreadType][i].Name = "LcalG" + i.ToString();
                 }
                 // Only grids with InputRestrict 0 load a second screen definition, whose Id comes
                 // from InputCond3, to describe their columns. Other grids leave their SpreadMem
@@ -1340,7 +1338,7 @@ namespace EEControl
                 myCode[i] = new CodeControl();
                 myCode[i].Visible = true;
                 myCode[i].envCls = this.envCls;
-                detail = this.defCls[10,i];
+                detail = this.defCls[EEMess.FormDefCls.cCodeCtl,i];
                 myCode[i].Name = detail.Id;
                 myCode[i].CmbSource = this.defCls.GetSelData(detail.Id);
                 EEMess.FormDetailCls codeMem;
@@ -1419,7 +1417,7 @@ namespace EEControl
                     myctl.NameLabelText = codeMem.LabelName;
                 }
                 myctl.NameTextHeight = codeMem.DataPosH;
-                myctl.NameTextMaxLength = (int)codeMem.InputCond1;
+                myctl.NameTextMaxLength = codeMem.InputCond1;
                 // For the name text, DataType 1 disables the field. For the code text, DataType 1
                 // makes it editable. The meaning of DataType 1 is reversed between the two.
                 if (codeMem.DataType == 1)
@@ -1581,26 +1579,26 @@ namespace EEControl
         {
             //  FarPoint.Win.Spread.CellType.TextCellType すべて
             FarPoint.Win.Spread.NamedStyle namedStyle2 = new FarPoint.Win.Spread.NamedStyle(detail.Id);
-            FarPoint.Win.Spread.CellType.TextCellType r2 = new FarPoint.Win.Spread.CellType.TextCellType();
+            FarPoint.Win.Spread.CellType.TextCellType textCell = new FarPoint.Win.Spread.CellType.TextCellType();
             if (detail.DataType == 0)
             {
-                r2.ReadOnly = true;
+                textCell.ReadOnly = true;
             }
             else
             {
-                r2.ReadOnly = false;
+                textCell.ReadOnly = false;
             }
 
             if (detail.Image != "")
             {
-                r2.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
+                textCell.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
             }
             else
             {
-                r2.BackgroundImage = null;
+                textCell.BackgroundImage = null;
             }
 
-            namedStyle2.CellType = r2;
+            namedStyle2.CellType = textCell;
             spobj.NamedStyles.Add(namedStyle2);
         }
         //  FarPoint.Win.Spread.CellType.NumberCellType 数値
@@ -1633,27 +1631,27 @@ namespace EEControl
         private void AddTextAsc(FarPoint.Win.Spread.FpSpread spobj, EEMess.FormDetailCls detail, int SpreadIdx)
         {
             FarPoint.Win.Spread.NamedStyle namedStyle2 = new FarPoint.Win.Spread.NamedStyle(detail.Id);
-            FarPoint.Win.Spread.CellType.TextCellType r2 = new FarPoint.Win.Spread.CellType.TextCellType();
-            r2.CharacterSet = FarPoint.Win.Spread.CellType.CharacterSet.AllASCII;
+            FarPoint.Win.Spread.CellType.TextCellType textCell = new FarPoint.Win.Spread.CellType.TextCellType();
+            textCell.CharacterSet = FarPoint.Win.Spread.CellType.CharacterSet.AllASCII;
             if (detail.DataType == 0)
             {
-                r2.ReadOnly = true;
+                textCell.ReadOnly = true;
             }
             else
             {
-                r2.ReadOnly = false;
+                textCell.ReadOnly = false;
             }
 
             if (detail.Image != "")
             {
-                r2.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
+                textCell.BackgroundImage = new FarPoint.Win.Picture(this.GetImage(detail.Image));
             }
             else
             {
-                r2.BackgroundImage = null;
+                textCell.BackgroundImage = null;
             }
 
-            namedStyle2.CellType = r2;
+            namedStyle2.CellType = textCell;
             spobj.NamedStyles.Add(namedStyle2);
         }
         // スプレッドボタンの追加
@@ -1687,9 +1685,9 @@ namespace EEControl
             {
                 for (int i = 0; i < defCls.ButtonNum; i++)
                 {
-                    if (aCtrl.Name == defCls[2,i].Id && defCls[2,i].InputRestrict != 0)
+                    if (aCtrl.Name == defCls[EEMess.FormDefCls.cButtonType,i].Id && defCls[EEMess.FormDefCls.cButtonType,i].InputRestrict != 0)
                     {
-                        if (defCls[2,i].InputCond1 == 0)
+                        if (defCls[EEMess.FormDefCls.cButtonType,i].InputCond1 == 0)
                         { // 画面遷移の場合 
                             // An InputCond1 of 0 means "move to screen InputRestrict". A button
                             // with InputRestrict 0 is ignored here. The nonzero nextPanelNo set
@@ -1697,7 +1695,7 @@ namespace EEControl
                             // time.
                             if (ConfMovePanel()) // Save処理が必要な場合
                             {
-                                this.nextPanelNo = defCls[2, i].InputRestrict;
+                                this.nextPanelNo = defCls[EEMess.FormDefCls.cButtonType, i].InputRestrict;
                                 this.Close();
                             }
                         }
@@ -1941,7 +1939,7 @@ namespace EEControl
 
         public bool CheckEach(int i) {
             int k;
-            if (this.defCls[i].ObjectType == 0)
+            if (this.defCls[i].ObjectType == EEMess.FormDefCls.cTextType)
             {
                 k = this.SearchIndexTxt(this.defCls[i].Id);
                 if (k >= 0)
@@ -1949,7 +1947,7 @@ namespace EEControl
                     return this.CheckEachTxt(k);
                 }
             }
-            else if (this.defCls[i].ObjectType == 8)
+            else if (this.defCls[i].ObjectType == EEMess.FormDefCls.cTimePicker)
             {//inputdatetimer
                 k = this.SearchIndexPicker(this.defCls[i].Id);
                 if (k >= 0)
@@ -1957,7 +1955,7 @@ namespace EEControl
                     return this.CheckEachTime(k);
                 }
             }
-            else if (this.defCls[i].ObjectType == 1)
+            else if (this.defCls[i].ObjectType == EEMess.FormDefCls.cComboType)
             {//inputcomboa
                 if (this.defCls[i].InputNess == 1)
                 {
@@ -1979,7 +1977,7 @@ namespace EEControl
             {
                 return true;
             }
-            return this.CheckEachTime(this.defCls[8, i], this.myTimePicker[i].Value);
+            return this.CheckEachTime(this.defCls[EEMess.FormDefCls.cTimePicker, i], this.myTimePicker[i].Value);
         }
         public bool CheckEachTxt(int i)
         {
@@ -1987,7 +1985,7 @@ namespace EEControl
             {
                 return true;
             }
-            return this.CheckEachTxt(this.defCls[0, i], this.myText[i].Text);
+            return this.CheckEachTxt(this.defCls[EEMess.FormDefCls.cTextType, i], this.myText[i].Text);
         }
 
         /// <summary>
@@ -2107,7 +2105,7 @@ namespace EEControl
                         {
                             // The bounds are narrowed through float before the comparison, so they
                             // keep only about seven significant digits.
-                            if ((decimal)(float)detail.InputCond2 >= valDec)
+                            if ((decimal)detail.InputCond2 >= valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2115,7 +2113,7 @@ namespace EEControl
                         }
                         else if (detail.InputCond1 == 1)
                         {
-                            if ((decimal)(float)detail.InputCond2 > valDec)
+                            if ((decimal)detail.InputCond2 > valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2123,7 +2121,7 @@ namespace EEControl
                         }
                         if (detail.InputCond3 == 0)
                         {
-                            if ((decimal)(float)detail.InputCond4 <= valDec)
+                            if ((decimal)detail.InputCond4 <= valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2131,7 +2129,7 @@ namespace EEControl
                         }
                         else if (detail.InputCond3 == 1)
                         {
-                            if ((decimal)(float)detail.InputCond4 < valDec)
+                            if ((decimal)detail.InputCond4 < valDec)
                             {
                                 System.Windows.Forms.MessageBox.Show(detail.Comment + "は" + rangeStr + "の整数で指定してください。");
                                 return false;
@@ -2240,7 +2238,7 @@ namespace EEControl
                 DataBuf.Tables[dataName].Rows.Add();
             for (i = 0; i < this.defCls.TextNum; i++)
             {
-                detail = this.defCls[0,i];
+                detail = this.defCls[EEMess.FormDefCls.cTextType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.myText[i].Text != "")
@@ -2256,16 +2254,16 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.ComboBoxNum; i++)
             {
-                detail = this.defCls[1,i];
+                detail = this.defCls[EEMess.FormDefCls.cComboType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     // A SaveFlg 7 entry copies the text of the combo named by its ObjectID, not
                     // the text of its own combo.
                     if (detail.SaveFlg == 7)
                     {
-                        int z = SearchIndexCmb(detail.ObjectID);
-                        if (z >= 0) {
-                            this.DataBuf.Tables[dataName].Rows[0][detail.Id] = myCombo[z].Text;
+                        int cmbIdx = SearchIndexCmb(detail.ObjectID);
+                        if (cmbIdx >= 0) {
+                            this.DataBuf.Tables[dataName].Rows[0][detail.Id] = myCombo[cmbIdx].Text;
                         }
                         continue;
                     }
@@ -2291,7 +2289,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.TimePickerNum; i++)
             {
-                detail = this.defCls[8,i];
+                detail = this.defCls[EEMess.FormDefCls.cTimePicker,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.myTimePicker[i].Value == null)
@@ -2302,8 +2300,7 @@ namespace EEControl
                     {
                         DateTime dt = (System.DateTime)this.myTimePicker[i].Value;
                         // Dates are stored as text in a fixed "yyyy-MM-dd HH:mm:ss" form.
-                        string nd = dt.ToString("yyyy-MM-dd HH:mm:ss");
-                        this.DataBuf.Tables[dataName].Rows[0][detail.Id] = nd;
+                        this.DataBuf.Tables[dataName].Rows[0][detail.Id] = dt.ToString("yyyy-MM-dd HH:mm:ss");
                         if (detail.Id == "Validate_Date")
                         {
                             if (System.DateTime.Today.Date <= dt.Date)
@@ -2323,7 +2320,7 @@ namespace EEControl
                     break;
                 }
 
-                if (this.defCls[5,i].SaveFlg != 0 && this.defCls[5,i].ParentControl.Length <= 0)
+                if (this.defCls[EEMess.FormDefCls.cSpreadType,i].SaveFlg != 0 && this.defCls[EEMess.FormDefCls.cSpreadType,i].ParentControl.Length <= 0)
                 {
                     if (this.DataBuf.Tables["Data" + (i + 1).ToString()] != null)
                     {
@@ -2359,7 +2356,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.CheckButtonNum; i++)
             {
-                detail = this.defCls[4,i];
+                detail = this.defCls[EEMess.FormDefCls.cCheckType,i];
                 if (detail.SaveFlg != 0 && detail.ParentControl.Length == 0)
                 {
                     if (this.myCheck[i].Checked)
@@ -2374,7 +2371,7 @@ namespace EEControl
             }
             for (i = 0; i < this.defCls.CodeCtlNum; i++)
             {
-                detail = this.defCls[10,i];
+                detail = this.defCls[EEMess.FormDefCls.cCodeCtl,i];
                 if (detail.ParentControl.Length == 0)
                 {
                     for (j = 0; j < this.defCls.ObjNum; j++)
@@ -2501,13 +2498,11 @@ namespace EEControl
         public virtual bool SaveExecFunc() 
         {
             int res;
-            bool ret = true;
 
             // The stat from SetData is not used here. The result is only whether the required
             // fields in row 0 are filled.
             this.SetData(out res,0);
-            ret = CheckNeedsData();
-            return ret;
+            return CheckNeedsData();
         }
 
         #region コントロールの検索
