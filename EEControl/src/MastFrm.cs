@@ -155,7 +155,7 @@ namespace EEControl {
 					}
 				}
 				if(blCheckCode) {
-					MessageBox.Show("設定されている" + defCls[0, re].Comment + "はすでに登録済みです。");
+					MessageBox.Show("設定されている" + defCls[OBJ_TEXT, re].Comment + "はすでに登録済みです。");
 					return;
 				}
 			}
@@ -239,7 +239,7 @@ namespace EEControl {
 					// On cancel the radio matching _CurrentMode is rechecked so the display stays
 					// consistent with the loaded data.
 					EventOk = false;
-					if(_CurrentMode == 0) {
+					if(_CurrentMode == MODE_EDITLIST) {
 						re = SearchIndexRadio("ModeRadio");
 						if(re >= 0) {
 							myRadio[re].Checked = true;
