@@ -124,7 +124,7 @@ namespace EEControl
 				{
 					// A nonzero InputRestrict with InputCond1 == 2 marks a history-import button.
 					// Without BossCodeCt, the click goes to the base handler.
-					if(myButton.Name == defCls[2, i].Id && defCls[2, i].InputRestrict != 0 && defCls[2, i].InputCond1 == 2)
+					if(myButton.Name == defCls[FormDefCls.cButtonType, i].Id && defCls[FormDefCls.cButtonType, i].InputRestrict != 0 && defCls[FormDefCls.cButtonType, i].InputCond1 == 2)
 					{
 						int ix = SearchIndexCode("BossCodeCt");
 						string code;
@@ -137,7 +137,7 @@ namespace EEControl
 							ImportDac dac = new ImportDac(envCls);
 							try
 							{
-								DataTable dt = defCls.GetOutHistData(defCls[2, i].InputRestrict,code);
+								DataTable dt = defCls.GetOutHistData(defCls[FormDefCls.cButtonType, i].InputRestrict,code);
 								dac.ImportData(fName,dt);
 
 								MessageBox.Show("履歴情報を作成しました。");
@@ -166,7 +166,7 @@ namespace EEControl
 			bool	ret = true;
 			this._errPoint = "BaseForm.OriginalEvent";
 
-			if(detail.ObjectType==2)
+			if(detail.ObjectType==FormDefCls.cButtonType)
 			{
 				// Buttonオブジェクトのイベント
 				if(detail.Id == "AccBtn")
@@ -480,7 +480,7 @@ namespace EEControl
 			{
 				for(i=0;i<myText.Length;i++)
 				{
-					if(defCls[0,i].SaveFlg > 1)
+					if(defCls[FormDefCls.cTextType,i].SaveFlg > 1)
 					{	// 項目
 						myText[i].ReadOnly = dispOnly;
 					}
@@ -490,7 +490,7 @@ namespace EEControl
 			{
 				for(i=0;i<myTimePicker.Length;i++)
 				{
-					if(defCls[8,i].SaveFlg > 1)
+					if(defCls[FormDefCls.cTimePicker,i].SaveFlg > 1)
 					{	// 項目
 						myTimePicker[i].Enabled = !dispOnly;
 					}
@@ -500,7 +500,7 @@ namespace EEControl
 			{
 				for(i=0;i<myCheck.Length;i++)
 				{
-					if(defCls[4,i].SaveFlg > 1)
+					if(defCls[FormDefCls.cCheckType,i].SaveFlg > 1)
 					{	// 項目
 						myCheck[i].Enabled = !dispOnly;
 					}
@@ -510,7 +510,7 @@ namespace EEControl
 			{
 				for(i=0;i<myRadio.Length;i++)
 				{
-					if(defCls[3,i].SaveFlg > 1)
+					if(defCls[FormDefCls.cRadioType,i].SaveFlg > 1)
 					{	// 項目
 						myRadio[i].Enabled = !dispOnly;
 					}
@@ -520,7 +520,7 @@ namespace EEControl
 			{
 				for(i=0;i<myCombo.Length;i++)
 				{
-					if(defCls[1,i].SaveFlg > 1)
+					if(defCls[FormDefCls.cComboType,i].SaveFlg > 1)
 					{	// 項目
 						myCombo[i].Enabled = !dispOnly;
 					}
@@ -530,7 +530,7 @@ namespace EEControl
 			{
 				for(i=0;i<myCode.Length;i++)
 				{
-					if(defCls[10,i].SaveFlg > 1)
+					if(defCls[FormDefCls.cCodeCtl,i].SaveFlg > 1)
 					{	// 項目
 						myCode[i].CodeTextEnabled = !dispOnly;
 						myCode[i].ComboEnabled = !dispOnly;

@@ -389,9 +389,9 @@ namespace EEControl
 				{
 					// Unlike myButtons_Click, this moves without asking ConfMovePanel, because the
 					// search screen holds no input to discard.
-					if ( btn.Name == defCls[ 2, i ].Id && defCls[ 2, i ].InputRestrict != 0 )		//入力中データ破棄のダイアログを出さない
+					if ( btn.Name == defCls[ EEMess.FormDefCls.cButtonType, i ].Id && defCls[ EEMess.FormDefCls.cButtonType, i ].InputRestrict != 0 )		//入力中データ破棄のダイアログを出さない
 					{
-						nextPanelNo = defCls[ 2, i ].InputRestrict;
+						nextPanelNo = defCls[ EEMess.FormDefCls.cButtonType, i ].InputRestrict;
 						this.Close();
 					}
 				}
@@ -445,11 +445,11 @@ namespace EEControl
 				{
 					for ( i = 0; i < defCls.ButtonNum; i++ )
 					{
-						if ( b.Name == defCls[ 2, i ].Id && defCls[ 2, i ].InputRestrict != 0 )		//入力中データ破棄のダイアログを出さない
+						if ( b.Name == defCls[ EEMess.FormDefCls.cButtonType, i ].Id && defCls[ EEMess.FormDefCls.cButtonType, i ].InputRestrict != 0 )		//入力中データ破棄のダイアログを出さない
 						{
 							if ( ConfMovePanel() == true )
 							{
-								nextPanelNo = defCls[ 2, i ].InputRestrict;
+								nextPanelNo = defCls[ EEMess.FormDefCls.cButtonType, i ].InputRestrict;
 								this.Close();
 								break;
 							}
