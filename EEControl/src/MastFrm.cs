@@ -93,7 +93,7 @@ namespace EEControl {
 			int idx;
 			int i;
 			int re;
-			int a;
+			int delIdx;
 			int row;
 			bool blCheckCode = false;
 			bool blDelFlg = false;
@@ -108,11 +108,11 @@ namespace EEControl {
 			 ||mySpread[_RestSpreadIdx].ActiveSheet.RowHeader.Cells[row, 0].Text == " ") {
 				idx = SearchIndexPicker("Validate_Date");
 				re = SearchIndexTxt("CodeTxt");
-				a = SearchIndexCmb("DeletCmbNg");
+				delIdx = SearchIndexCmb("DeletCmbNg");
 				// A non-empty DeletCmbNg value marks a new row as " " so it is skipped on save;
 				// clearing the combo turns it back into "New".
-				if(a >= 0) {
-					if(myCombo[a].Text != "") {
+				if(delIdx >= 0) {
+					if(myCombo[delIdx].Text != "") {
 						mySpread[_RestSpreadIdx].ActiveSheet.RowHeader.Cells[row, 0].Text = " ";
 						blDelFlg = true;
 					} else {
@@ -542,9 +542,9 @@ namespace EEControl {
 		}
 		private void ChangeBtn(bool blEnabeld, params string[] btnname) {
 			for(int i=0; i< btnname.Length; i++) {
-				int a = SearchIndexBtn(btnname[i]);
-				if(a >= 0) {
-					myButtons[a].Enabled = blEnabeld;
+				int btnIdx = SearchIndexBtn(btnname[i]);
+				if(btnIdx >= 0) {
+					myButtons[btnIdx].Enabled = blEnabeld;
 				}
 			}
 		}
