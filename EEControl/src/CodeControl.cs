@@ -688,8 +688,7 @@ namespace EEControl
             // The label height is forced to one grid row (cMarginY) first, so the result scales
             // that row minus the label's top margin rather than a full row. For example, with
             // cMarginY 26, a top margin of 3 and yval 2, the result is (26 - 3) * 2 = 46.
-            int ret = (int)((float)(lbl.Height - lbl.Margin.Top) * yval);
-            return ret;
+            return (int)((float)(lbl.Height - lbl.Margin.Top) * yval);
         }
         /// <summary>
         /// This is the inverse of CalcX, so a getter may return a slightly different value from the

@@ -548,13 +548,11 @@ namespace EEControl
 				MessageBox.Show("表示中のデータは登録されていません。");
 				return false;
 			}
-			bool ret = DeleteExecFunc();
-			return ret;
+			return DeleteExecFunc();
 		}
 		public virtual bool DeleteExecFunc()
 		{
-			bool ret = defCls.DeleteMasterData(_CurrentId,userName);			//登録データベースを削除する
-			return ret;
+			return defCls.DeleteMasterData(_CurrentId,userName);			//登録データベースを削除する
 		}
 		public override void PrevData(Button btn)
 		{
@@ -704,9 +702,7 @@ namespace EEControl
 
 		public virtual DataSet GetDbData(string Code,int stat)
 		{
-			DataSet Ds = defCls.ReadData(defCls.Id,Code,stat,userAuth);	// データを読み出し
-
-			return Ds;
+			return defCls.ReadData(defCls.Id,Code,stat,userAuth);	// データを読み出し
 		}
 
 		/// <summary>

@@ -198,8 +198,7 @@ namespace EEControl
 			else
 				return false;
 
-			bool bret = defCls.DeleteMasterData( id, userName );
-			return bret;
+			return defCls.DeleteMasterData( id, userName );
 		}
 
 		/// <summary>
@@ -231,8 +230,7 @@ namespace EEControl
 			// The grid can show each record across several sheet rows, so the lead row is divided
 			// by the form height to get the record index. With a form height of 3, lead row 7
 			// gives index 2, the third row of the result table.
-			int sidx = (int)( mySpread[ idx ].ActiveSheet.Models.Selection.LeadRow / SpreadMem[ idx ].FormHeight );
-			return sidx;
+			return (int)( mySpread[ idx ].ActiveSheet.Models.Selection.LeadRow / SpreadMem[ idx ].FormHeight );
 		}
 
 		//================================================
