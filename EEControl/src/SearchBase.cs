@@ -198,8 +198,7 @@ namespace EEControl
 			else
 				return false;
 
-			bool bret = defCls.DeleteMasterData( id, userName );
-			return bret;
+			return defCls.DeleteMasterData( id, userName );
 		}
 
 		/// <summary>
@@ -231,8 +230,7 @@ namespace EEControl
 			// The grid can show each record across several sheet rows, so the lead row is divided
 			// by the form height to get the record index. With a form height of 3, lead row 7
 			// gives index 2, the third row of the result table.
-			int sidx = (int)( mySpread[ idx ].ActiveSheet.Models.Selection.LeadRow / SpreadMem[ idx ].FormHeight );
-			return sidx;
+			return (int)( mySpread[ idx ].ActiveSheet.Models.Selection.LeadRow / SpreadMem[ idx ].FormHeight );
 		}
 
 		//================================================
@@ -389,9 +387,9 @@ namespace EEControl
 				{
 					// Unlike myButtons_Click, this moves without asking ConfMovePanel, because the
 					// search screen holds no input to discard.
-					if ( btn.Name == defCls[ 2, i ].Id && defCls[ 2, i ].InputRestrict != 0 )		//入力中データ破棄のダイアログを出さない
+					if ( btn.Name == defCls[ EEMess.FormDefCls.cButtonType, i ].Id && defCls[ EEMess.FormDefCls.cButtonType, i ].InputRestrict != 0 )		//入力中データ破棄のダイアログを出さない
 					{
-						nextPanelNo = defCls[ 2, i ].InputRestrict;
+						nextPanelNo = defCls[ EEMess.FormDefCls.cButtonType, i ].InputRestrict;
 						this.Close();
 					}
 				}
@@ -445,11 +443,11 @@ namespace EEControl
 				{
 					for ( i = 0; i < defCls.ButtonNum; i++ )
 					{
-						if ( b.Name == defCls[ 2, i ].Id && defCls[ 2, i ].InputRestrict != 0 )		//入力中データ破棄のダイアログを出さない
+						if ( b.Name == defCls[ EEMess.FormDefCls.cButtonType, i ].Id && defCls[ EEMess.FormDefCls.cButtonType, i ].InputRestrict != 0 )		//入力中データ破棄のダイアログを出さない
 						{
 							if ( ConfMovePanel() == true )
 							{
-								nextPanelNo = defCls[ 2, i ].InputRestrict;
+								nextPanelNo = defCls[ EEMess.FormDefCls.cButtonType, i ].InputRestrict;
 								this.Close();
 								break;
 							}
