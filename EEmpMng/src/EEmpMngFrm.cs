@@ -72,7 +72,7 @@ namespace EEmpMng
 		{
 			bool flg = true;
 			_errPoint = "BaseForm.OriginalEvent";
-			if(detail.ObjectType==2)
+			if(detail.ObjectType==FormDefCls.cButtonType)
 			{
 				// １つのボタンに登録するイベントを同じであっても記述してください
 				switch(detail.Id)
