@@ -101,8 +101,6 @@ namespace EEControl
 				{
 					// 書式の中の文字は ' で囲む（' 自体は ''）
 					this.CustomFormat = (_nullValue == "") ? " " : "'" + _nullValue.Replace("'", "''") + "'";
-					// 書式を変えただけでは描き直さないので描き直す
-					this.Invalidate();
 				}
 				else
 				{
@@ -118,6 +116,8 @@ namespace EEControl
 					}
 					base.Value = shown;
 				}
+				// 書式を変えただけでは（同じ日付を入れ直しただけでも）描き直さないので描き直す
+				this.Invalidate();
 			}
 			finally
 			{

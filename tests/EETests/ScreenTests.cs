@@ -261,6 +261,11 @@ namespace EETests
 				f.New_Click(f.myButtons[f.SearchIndexBtn("NewBtn")], EventArgs.Empty);
 				Assert.Null(birth.Value);
 				Assert.True(redrawn);
+				// back to 0001 as the code control's Yes does: the same date as before must be drawn too
+				redrawn = false;
+				f.GetCodeData("0001", "BossCodeCt");
+				Assert.Equal(new DateTime(1980, 4, 1), birth.Value);
+				Assert.True(redrawn);
 			});
 			Assert.Empty(Msgs);
 		}
