@@ -2455,10 +2455,12 @@ namespace EEControl
             }
 
             // EventOk is false while the address is written, so handlers raised by that change do
-            // not act on it. It is set back to true before the edit is recorded.
+            // not act on it. It is set back to true before the edit is recorded. Modified is reset
+            // so that a later pass without edits does not look the address up again.
             this.EventOk = false;
             if (aCtrl.Modified)
             {
+                aCtrl.Modified = false;
                 if (aCtrl.Text != "")
                 {
                     EEMess.CommonDac aDac = new EEMess.CommonDac(this.envCls);

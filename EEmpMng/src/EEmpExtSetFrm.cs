@@ -80,6 +80,14 @@ namespace EEmpMng
 			{
 				SetBossSel(myCombo[focusCtlIdx]);
 				this.oldOrgIdx = myCombo[focusCtlIdx].SelectedIndex;
+
+				// The boss list is filled only now, so the stored boss is selected again.
+				int bossIdx = SearchIndexCmb("CodeCmb2");
+				DataTable tbl = DataBuf.Tables[this.DataBufName];
+				if(bossIdx>=0 && tbl != null && tbl.Rows.Count>0 && tbl.Columns.Contains("CodeCmb2"))
+				{
+					myCombo[bossIdx].SelectedValue = tbl.Rows[0]["CodeCmb2"].ToString();
+				}
 			}
 
 			EventOk = true;
@@ -145,7 +153,7 @@ namespace EEmpMng
 		/// <returns></returns>
 		public override bool  SaveExecFunc()
 		{
-			int newOrgIdx;
+			int newOrgIdx=this.oldOrgIdx;
 			bool modFlg=false;
 
 			int ind = SearchIndexCmb("OrgNameCmbNg2");
@@ -163,9 +171,10 @@ namespace EEmpMng
 
 
 			// The transfer is recorded only after the base save succeeds, and its result becomes
-			// the return value.
+			// the return value. The saved department is the one later saves compare with.
 			if(flg)
 			{			
+				this.oldOrgIdx = newOrgIdx;
 				// 移動履歴を登録する
 				if(modFlg && DataBuf.Tables[this.DataBufName].Columns.Contains("OrgName"))
 				{

@@ -204,8 +204,8 @@ namespace EEmpMng
 				return false;
 			}
 
-			// In copy mode the copy is made from SrcCode, and once it is saved the record becomes
-			// an update.
+			// In copy mode the copy is made from SrcCode, and once it is saved the new code becomes
+			// current and the record an update.
 			if(_copyFlg)
 			{
 				EmpMastDac emDac = new EmpMastDac(envCls);
@@ -213,6 +213,7 @@ namespace EEmpMng
 				emDac.Dispose();
 				if(flg)
 				{
+					_CurrentCode = newCode;
 					_copyFlg = false;
 					_UpdateFlg = true;
 				}

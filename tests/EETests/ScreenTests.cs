@@ -185,6 +185,25 @@ namespace EETests
 		}
 
 		[Fact]
+		public void ZipFillsAddressOnlyAfterItIsEdited()
+		{
+			Ui(() =>
+			{
+				var f = Open<EEBaseForm>(2140, "0001");
+				TextBox zip = f.myText[f.SearchIndexTxt("Zip")], addr = f.myText[f.SearchIndexTxt("Address")];
+				zip.Text = "5300001";
+				zip.Modified = true;
+				Leave(zip);
+				Assert.Equal("大阪府大阪市北区梅田", addr.Text);
+				// the street typed after the lookup stays when the user passes through the zip again
+				addr.Text += "1-2-3";
+				Leave(zip);
+				Assert.Equal("大阪府大阪市北区梅田1-2-3", addr.Text);
+			});
+			Assert.Empty(Msgs);
+		}
+
+		[Fact]
 		public void MastFrmAppliesMarksAndSavesGridRows()
 		{
 			Ui(() =>
@@ -281,10 +300,34 @@ namespace EETests
 				cc.SetCode("0003");
 				cc.SetName("複写 太郎");
 				Assert.True(f.SaveExecFunc());
+				// the code the next screen is opened for
+				Assert.Equal("0003", f._CurrentCode);
 			});
 			Assert.Empty(Msgs);
 			Assert.Equal("複写 太郎", List("SELECT Emp_Name FROM M_Emp WHERE Emp_Code='0003' AND Status_Flg=1"));
 			Assert.Equal("0003", List("SELECT Emp_Code FROM M_Emp_Ext WHERE Emp_Code='0003'"));
+		}
+
+		[Fact]
+		public void OrgScreenKeepsBossAndRecordsEachTransferOnce()
+		{
+			Exec("INSERT INTO M_Emp (Emp_Code,Emp_Name,Stat,Emp_Stat,Status_Flg,Delete_Flg) VALUES ('0002','鈴木 一郎',0,1,1,0);" +
+				"INSERT INTO M_Emp_Ext (Emp_Code,Org_Code,Status_Flg,Delete_Flg) VALUES ('0002','10',1,0);" +
+				"UPDATE M_Emp_Ext SET Boss_Code='0002' WHERE Emp_Code='0001'");
+			Ui(() =>
+			{
+				var f = Open<EEmpExtSetFrm>(2120, "0001");
+				Assert.Equal("0002", f.myCombo[f.SearchIndexCmb("CodeCmb2")].SelectedValue);
+				// 総務部 to 営業部, saved twice, then back to 総務部
+				ComboBox org = f.myCombo[f.SearchIndexCmb("OrgNameCmbNg2")];
+				org.SelectedValue = "20";
+				Assert.True(f.SaveExecFunc());
+				Assert.True(f.SaveExecFunc());
+				org.SelectedValue = "10";
+				Assert.True(f.SaveExecFunc());
+			});
+			Assert.Empty(Msgs);
+			Assert.Equal("総務部,営業部,総務部", List("SELECT Job FROM T_Career WHERE Emp_Code='0001' ORDER BY ID"));
 		}
 
 		[Fact]
